@@ -30,7 +30,7 @@ namespace QuaneVel.Classes.Data
             CommandPopup = new PWUtil.WPF.Classes.General.clsCommand(CommandPopup_Action);
 
             // Rows are read-only for users without the edit role.
-            IsReadOnly = (!((System.Windows.Application.Current as QuaneVel.QuaneVelNetWPF.App).PWApp.UserRoleFlag(PWID.Enumerations.QuaneVelEnumUserRole.EdDMSEdit)));
+            IsReadOnly = (!((System.Windows.Application.Current as QuaneVelNetWPF.App).PWApp.UserRoleFlag(PWID.Enumerations.QuaneVelEnumUserRole.EdDMSEdit)));
         }
         public IQuaneVelCatalogueNode CatalogueNode { get; private set; }
         public string Caption
@@ -201,7 +201,7 @@ namespace QuaneVel.Classes.Data
         {
             get
             {
-                return (System.Windows.Application.Current as QuaneVel.QuaneVelNetWPF.App).GetTimeSpanStr(LastAddedTime);
+                return (System.Windows.Application.Current as QuaneVelNetWPF.App).GetTimeSpanStr(LastAddedTime);
             }
         }
         /// <summary>
@@ -380,7 +380,7 @@ namespace QuaneVel.Classes.Data
             try
             {
                 PWUtil5.PWDebug.TraceIn();
-                PWUtil5.AsyncActionHelper.ShowModalWindow(((System.Windows.Application.Current as QuaneVel.QuaneVelNetWPF.App).PWApp.PWPO), CatalogueNode, QuaneVelEnumUserinterfaceType.DeviceDescription, "", null);
+                PWUtil5.AsyncActionHelper.ShowModalWindow(((System.Windows.Application.Current as QuaneVelNetWPF.App).PWApp.PWPO), CatalogueNode, QuaneVelEnumUserinterfaceType.DeviceDescription, "", null);
                 PWUtil5.PWDebug.TraceOut();
             }
             catch (Exception ex)

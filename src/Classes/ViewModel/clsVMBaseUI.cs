@@ -13,7 +13,7 @@ namespace QuaneVel.Classes.ViewModel
     /// <summary>
     /// Base for all tool-window view models; each instance gets a fresh GUID as its descriptor id.
     /// </summary>
-    public abstract class clsVMBaseUI : PWUtil.WPF.Classes.ViewModel.clsViewModelBase, IQuaneVelDescriptor
+    public abstract class clsVMBaseUI : clsViewModelBase, IQuaneVelDescriptor
     {
         private string m_Id = PWUtil5.clsGuid.GetGuid(false);
         private ctrlBaseUIWpf m_UI = null;

@@ -102,7 +102,7 @@ namespace QuaneVel.Classes.ViewModel
                 this.m_AddinActionList.Add(act);
             }
             //Startup eds scripts
-            List<clsAction> tempactionlist = clsDeviceMenuHelper.GetEPAList(this.PWApp);
+            List<clsAction> tempactionlist = clsDeviceMenuHelper.GetEPAList(this.PWApp, null);
             //
             if (tempactionlist != null && tempactionlist.Count > 0)
             {

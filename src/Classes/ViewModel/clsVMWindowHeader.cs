@@ -11,7 +11,7 @@ namespace QuaneVel.Classes.ViewModel
     /// Header bar view model: caption, action menu, close button and advanced-view toggle for the
     /// currently shown UI view model.
     /// </summary>
-    public class clsVMWindowHeader : PWUtil.WPF.Classes.ViewModel.clsViewModelBase
+    public class clsVMWindowHeader : clsViewModelBase
     {
         private bool m_AdvancedView = true;
         private clsVMNodeItem m_NodeItem = null;
