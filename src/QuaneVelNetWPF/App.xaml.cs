@@ -652,14 +652,14 @@ namespace QuaneVelNetWPF
         }
 
         /// <summary>
-        /// Returns Cancel unless the dialog runs on this thread and returns something else.
+        /// Worker-thread calls wait for the dispatcher and return the dialog's answer.
         /// </summary>
         public enumMsgBoxResult MessageBox(string text, enumMsgBoxButtons buttons)
         {
             var result = enumMsgBoxResult.Cancel;
             if (GUIThreadInvokeRequired)
             {
-                GUIThreadInvoke(new Func<string, enumMsgBoxButtons, enumMsgBoxResult>(MessageBox), text, buttons);
+                result = (enumMsgBoxResult)GUIThreadInvoke(new Func<string, enumMsgBoxButtons, enumMsgBoxResult>(MessageBox), text, buttons);
                 return result;
             }
 

@@ -371,6 +371,7 @@ namespace QuaneVel.Windows
           else
           {
             this.Close();
+            successful = true;
           }
         }
         catch (Exception ex)

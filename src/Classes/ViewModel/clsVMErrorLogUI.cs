@@ -137,9 +137,7 @@ namespace QuaneVel.Classes.ViewModel
             this.m_Caption = language.GetString(CLNGSECTION, CLNGSECTION, CDEF_CAPTION);
             this.m_ShowDetailsCaption = language.GetString(CLNGSECTION, "ShowDetailsCaption", CDEF_SHOWDETAILSCAPTION);
 
-            // Title reads the caption field, but the notification is raised under the name
-            // Caption.
-            OnPropertyChanged("Caption");
+            OnPropertyChanged("Title");
         }
         
         /// <summary>
