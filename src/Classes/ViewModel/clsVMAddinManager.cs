@@ -688,7 +688,7 @@ namespace QuaneVel.Classes.ViewModel
         {
             if (resources != null) Resources = resources;
             else
-                Resources = new PWUtil.WPF.Classes.clsProgressWindowResources();
+                Resources = new clsProgressWindowResources();
 
             IsCancelButtonVisible = iscancelbuttonvisible;
         }

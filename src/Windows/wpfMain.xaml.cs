@@ -1,0 +1,61 @@
+using System.ComponentModel;
+using System.Windows;
+using PWUtil.Language.Classes;
+using PWUtil.WPF.Windows;
+using QuaneVel.Classes.ViewModel;
+
+namespace QuaneVel.Windows
+{
+    /// <summary>
+    /// Main window: shows the main content of clsVMWndMain and takes its window style. Without a
+    /// window frame (seamless main window) it stays borderless whatever the content asks for.
+    /// </summary>
+    public partial class wpfMain : wndBaseWpf
+    {
+        private readonly bool m_WindowFrame;
+
+        public wpfMain(bool windowframe)
+        {
+            m_WindowFrame = windowframe;
+            InitializeComponent();
+            ViewModel = new clsVMWndMain();
+            ViewModel.PropertyChanged += ViewModel_PropertyChanged;
+            DataContext = ViewModel;
+            ApplyWindowStyle();
+            AddTranslateControl(this);
+        }
+
+        public clsVMWndMain ViewModel { get; private set; }
+
+        public override void SetLanguage(Language language)
+        {
+            base.SetLanguage(language);
+            ViewModel.SetLanguage(language);
+        }
+
+        private void ApplyWindowStyle()
+        {
+            WindowStyle = m_WindowFrame ? ViewModel.WindowStyle : WindowStyle.None;
+        }
+
+        private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "WindowStyle")
+            {
+                ApplyWindowStyle();
+            }
+        }
+
+        /// <summary>
+        /// Closing closes the project through the view model; a refused close keeps the window open.
+        /// </summary>
+        protected override void OnClosing(CancelEventArgs e)
+        {
+            if (!ViewModel.TryClose())
+            {
+                e.Cancel = true;
+            }
+            base.OnClosing(e);
+        }
+    }
+}

@@ -1,2 +1,0 @@
-[assembly: System.Windows.Markup.XmlnsDefinition("http://schemas.devexpress.com/winfx/2008/xaml/docking", "DevExpress.Xpf.Docking")]
-namespace DevExpress.Xpf.Docking { public class DockLayoutManager : System.Windows.Controls.ContentControl { public event System.EventHandler DockItemClosing; public event System.EventHandler DockItemActivating; } public class LayoutGroup : System.Windows.Controls.ContentControl { } public class DocumentGroup : System.Windows.Controls.ContentControl { } }
