@@ -22,7 +22,6 @@ namespace QuaneVel.Windows
             ViewModel.PropertyChanged += ViewModel_PropertyChanged;
             DataContext = ViewModel;
             ApplyWindowStyle();
-            AddTranslateControl(this);
         }
 
         public clsVMWndMain ViewModel { get; private set; }

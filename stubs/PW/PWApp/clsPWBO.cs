@@ -37,7 +37,7 @@ namespace PWApp
         public IQuaneVelProjectNode SelectedProjectNode { get; private set; }
 
         /// <summary>The clipboard entry a paste inserts: the latest copied node.</summary>
-        public IQuaneVelProjectNode SelectedClipboardNode => Clipboard.Collection.LastOrDefault();
+        public IQuaneVelProjectNode SelectedClipboardNode => Clipboard.Collection.FirstOrDefault();
 
         /// <summary>The device objects (one per stand-in driver) the catalogue names.</summary>
         public ReadOnlyCollection<IQuaneVelDeviceInt> DeviceObjectCollection => Catalogue.DeviceObjects;
@@ -82,7 +82,7 @@ namespace PWApp
         }
     }
 
-    /// <summary>Copies of project nodes (with their sub nodes), detached from the project.</summary>
+    /// <summary>Copies of project nodes (with their sub nodes), detached from the project; the latest first.</summary>
     public class clsClipboard
     {
         private readonly List<IQuaneVelProjectNode> m_List = new List<IQuaneVelProjectNode>();
@@ -102,7 +102,7 @@ namespace PWApp
         {
             lock (m_List)
             {
-                m_List.Add(node);
+                m_List.Insert(0, node);
             }
         }
     }
