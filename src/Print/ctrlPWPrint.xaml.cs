@@ -10,8 +10,8 @@ using PWUtil5;
 namespace QuaneVel.Print
 {
     /// <summary>
-    /// Print view for a project node (user interface type print_control): shows the node's data as
-    /// a document and prints it on the printer chosen in the print dialog.
+    /// Print view for a project node or the whole project (user interface type print_control): shows
+    /// the data as a document and prints it on the printer chosen in the print dialog.
     /// </summary>
     public partial class ctrlPWPrint : ctrlBaseWpf, IQuaneVelControl
     {
@@ -27,7 +27,7 @@ namespace QuaneVel.Print
 
         /// <summary>
         /// Builds the document: the node's tag name as title, then its device, vendor, version,
-        /// online state and the tag names of its children.
+        /// online state and the tag names of its children; for the project its devices.
         /// </summary>
         private FlowDocument CreateDocument(IQuaneVelDescriptor source)
         {
@@ -57,6 +57,14 @@ namespace QuaneVel.Print
                 foreach (var child in node.Children)
                 {
                     addrow("Child", child.Tagname);
+                }
+            }
+            else
+            {
+                // The project (print project): each of its devices with its device type.
+                foreach (var projectnode in ((QuaneVelNetWPF.App)Application.Current).PWApp.PWBO.Project.Collection)
+                {
+                    addrow(projectnode.Tagname, projectnode.CatalogueObject != null ? projectnode.CatalogueObject.Name : "");
                 }
             }
             doc.Blocks.Add(table);

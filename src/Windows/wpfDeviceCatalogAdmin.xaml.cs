@@ -15,15 +15,13 @@ namespace QuaneVel.Windows
     {
         private readonly clsVMDeviceCatalogAdmin m_Viewmodel = new clsVMDeviceCatalogAdmin();
 
-        public static bool FactoryShowDialog(Window owner)
+        public static void FactoryShowDialog(Window owner)
         {
             var wnd = new wpfDeviceCatalogAdmin();
             wnd.Owner = owner;
-            bool result;
             try
             {
-                result = wnd.ShowDialog() == true;
-                if (!result)
+                if (wnd.ShowDialog() != true)
                 {
                     // Unsaved visibility changes are taken back, so the catalogue shows the stored state.
                     foreach (var item in ((App)Application.Current).CatalogueList)
@@ -37,7 +35,6 @@ namespace QuaneVel.Windows
                 wnd.m_Viewmodel.Dispose();
             }
             if (owner != null) clsWPFWindowHelper.BringWindowToFront(owner);
-            return result;
         }
 
         private wpfDeviceCatalogAdmin()

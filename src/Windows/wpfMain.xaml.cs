@@ -1,7 +1,9 @@
+using System;
 using System.ComponentModel;
 using System.Windows;
 using PWUtil.Language.Classes;
 using PWUtil.WPF.Windows;
+using PWUtil5;
 using QuaneVel.Classes.ViewModel;
 
 namespace QuaneVel.Windows
@@ -50,8 +52,14 @@ namespace QuaneVel.Windows
         /// </summary>
         protected override void OnClosing(CancelEventArgs e)
         {
-            if (!ViewModel.TryClose())
+            try
             {
+                e.Cancel = !ViewModel.TryClose();
+            }
+            catch (Exception ex)
+            {
+                // A failed close (e.g. the project could not be saved) keeps the window open.
+                PWDebug.ShowException(ex);
                 e.Cancel = true;
             }
             base.OnClosing(e);

@@ -56,6 +56,7 @@ namespace QuaneVel.Windows
                 // under the same key the restore in OnSourceInitialized reads.
                 wnd.gridData.SaveToRegistry(wnd.m_Viewmodel.PWApp.PWPO.SystemInformation.KeySettings, nameof(clsVMDeviceCatalogAdmin));
                 clsWindowHelper.SavePosition(((QuaneVelNetWPF.App)Application.Current).PWApp.PWPO, wnd, "");
+                wnd.m_Viewmodel.Dispose();
                 
                 if (parent != null) clsWPFWindowHelper.BringWindowToFront(parent);
             }

@@ -90,6 +90,17 @@ namespace DevExpress.Xpf.Docking
             set { SetValue(CaptionProperty, value); }
         }
 
+        public static readonly DependencyProperty AllowCloseProperty = DependencyProperty.Register("AllowClose", typeof(bool), typeof(BaseLayoutItem), new PropertyMetadata(true));
+
+        /// <summary>
+        /// Whether the item's tab offers a close button.
+        /// </summary>
+        public bool AllowClose
+        {
+            get { return (bool)GetValue(AllowCloseProperty); }
+            set { SetValue(AllowCloseProperty, value); }
+        }
+
         internal DockLayoutManager Manager
         {
             get
@@ -177,6 +188,7 @@ namespace DevExpress.Xpf.Docking
                     TextBlock caption = new TextBlock { VerticalAlignment = VerticalAlignment.Center };
                     caption.SetBinding(TextBlock.TextProperty, new Binding("Caption") { Source = item });
                     Button close = new Button { Content = "\u00D7", Margin = new Thickness(6, 0, 0, 0), Padding = new Thickness(3, 0, 3, 0) };
+                    close.SetBinding(VisibilityProperty, new Binding("AllowClose") { Source = item, Converter = new BooleanToVisibilityConverter() });
                     close.Click += (s, a) => Manager?.CloseItem(item);
                     StackPanel header = new StackPanel { Orientation = Orientation.Horizontal };
                     header.Children.Add(caption);
@@ -328,9 +340,27 @@ namespace DevExpress.Xpf.Docking
         {
             foreach (LayoutGroup group in DockLayoutManagerExtension.GetItems(this).OfType<LayoutGroup>())
                 group.Items.Remove(item);
-            m_Generated.Remove(item as DocumentPanel);
+            if (m_Generated.Remove(item as DocumentPanel))
+                Release(item);
             if (DockController.ActiveItem == item)
                 DockController.SetActive(null);
+        }
+
+        /// <summary>
+        /// A panel taken out lets go of the elements its tree shows, so they can be shown elsewhere.
+        /// </summary>
+        private static void Release(DependencyObject obj)
+        {
+            for (int i = VisualTreeHelper.GetChildrenCount(obj) - 1; i >= 0; i--)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(obj, i);
+                if (child is ContentControl control && control.Content is UIElement)
+                    control.Content = null;
+                else if (child is ContentPresenter presenter && presenter.Content is UIElement)
+                    presenter.Content = null;
+                else
+                    Release(child);
+            }
         }
     }
 

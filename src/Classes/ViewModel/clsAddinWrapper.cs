@@ -5,7 +5,7 @@ using PWID.Classes;
 using PWID.Enumerations;
 using PWID.Interfaces;
 using PWUtil5;
-using QuaneVel.Classes.Data;
+using QuaneVel.Classes.Helper;
 
 namespace QuaneVel.Classes.ViewModel
 {
@@ -70,13 +70,12 @@ namespace QuaneVel.Classes.ViewModel
         }
 
         /// <summary>
-        /// True when the add-in names a control for the user interface (its prog id).
+        /// True when the add-in describes the user interface; one without a control of its own (an
+        /// About without prog id) is shown by the frame.
         /// </summary>
         public bool UserInterfaceSupported(QuaneVelEnumUserinterfaceType uityp, string uitypinfo)
         {
-            QuaneVelEnumWindowDisplayTyp windowtyp = QuaneVelEnumWindowDisplayTyp.Unknown;
-            bool modal = false;
-            return modUseCase.GetUserInterfaceProgId(Addin, uityp, uitypinfo, ref windowtyp, ref modal) != "";
+            return clsQuaneVelHelpers.GetControlInformation(Addin, uityp, uitypinfo) != null;
         }
     }
 }

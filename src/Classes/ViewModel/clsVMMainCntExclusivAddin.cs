@@ -93,6 +93,7 @@ namespace QuaneVel.Classes.ViewModel
         public void CloseUi(string hashkey)
         {
             this.m_ChildCtrl = null;
+            OnPropertyChanged("ChildCtrl");
         }
 
         public void ShowUi(clsVMBaseUI uiviewmodel, IQuaneVelProjectNode projectnode = null)

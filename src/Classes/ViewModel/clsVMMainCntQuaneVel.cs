@@ -1306,6 +1306,7 @@ namespace QuaneVel.Classes.ViewModel
         // initialise main action list - again - to get any new or removed buttons (project buttons in
         // general are doing this job!)
         UpdateMainActionList();
+        SetLanguage(((QuaneVelNetWPF.App)Application.Current).MainLanguage);
         PWUtil5.PWDebug.TraceOut();
       }
       catch (Exception e) { PWUtil5.PWDebug.ShowException(e); }

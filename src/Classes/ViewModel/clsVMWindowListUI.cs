@@ -58,6 +58,15 @@ namespace QuaneVel.Classes.ViewModel
                 return base.UI;
             }
         }
+        /// <summary>
+        /// A list that another view replaces is not shown again, so it stops following the open
+        /// windows (it would otherwise close itself and reset the selection later).
+        /// </summary>
+        public override void PrepareCloseUI()
+        {
+            base.PrepareCloseUI();
+            (Application.Current as QuaneVelNetWPF.App).WindowList.CollectionChanged -= WindowList_CollectionChanged;
+        }
         public override void CloseUI()
         {
             base.CloseUI();

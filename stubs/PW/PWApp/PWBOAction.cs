@@ -71,20 +71,10 @@ namespace PWApp
             return m_Core.Run(invokeid, callback, state, () => Save(filename, "Project files (*.QVP)|*.QVP", null));
         }
 
-        public bool EndSaveProject(IAsyncResult ar)
-        {
-            return clsPWApplication.End<bool>(ar);
-        }
-
         /// <summary>Saves the project as a template (asked for in the template folder when no name is given); the project takes its name.</summary>
         public IAsyncResult BeginSaveTemplate(string invokeid, string filename, AsyncCallback callback, object state)
         {
             return m_Core.Run(invokeid, callback, state, () => Save(filename, "Templates (*.TP6)|*.TP6", m_Core.PWPO.SystemInformation.TemplatePath));
-        }
-
-        public bool EndSaveTemplate(IAsyncResult ar)
-        {
-            return clsPWApplication.End<bool>(ar);
         }
 
         /// <summary>Re-reads the catalogue data file (behind the frame's modal progress) and raises ScanDeviceCatalogueEvent.</summary>

@@ -147,13 +147,13 @@ namespace PWApp
         /// <summary>Load from device into the project.</summary>
         public IAsyncResult BeginUploadProjectNode(string invokeid, IQuaneVelProjectNode node, AsyncCallback callback, object state)
         {
-            return RunOnNode(invokeid, node, callback, state, "Load from device", pn => pn.Device.ReadFromDevice(pn, (p, t) => m_Core.Frame.SetNonModalProgress(pn, p, t)), true);
+            return RunOnNode(invokeid, node, callback, state, "Load from device", pn => pn.Device.ReadFromDevice(pn, pn.ReportProgress), true);
         }
 
         /// <summary>Store to device.</summary>
         public IAsyncResult BeginDownloadProjectNode(string invokeid, IQuaneVelProjectNode node, AsyncCallback callback, object state)
         {
-            return RunOnNode(invokeid, node, callback, state, "Store to device", pn => pn.Device.WriteToDevice(pn, (p, t) => m_Core.Frame.SetNonModalProgress(pn, p, t)), true);
+            return RunOnNode(invokeid, node, callback, state, "Store to device", pn => pn.Device.WriteToDevice(pn, pn.ReportProgress), true);
         }
 
         /// <summary>Removes the node with its sub nodes and unloads their windows; connected devices are refused.</summary>

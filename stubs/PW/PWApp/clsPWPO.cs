@@ -77,11 +77,6 @@ namespace PWUtil5
             return ar;
         }
 
-        public string EndShowWindow(IAsyncResult ar)
-        {
-            return clsPWApplication.End<string>(ar);
-        }
-
         /// <summary>Asks the frame for a dialog window of the user interface and shows it modally.</summary>
         public IAsyncResult BeginShowModalWindow(string invokeid, IQuaneVelDescriptor src, QuaneVelEnumUserinterfaceType uityp, string uitypinfo, IQuaneVelControl pwctrl, AsyncCallback callback, object state)
         {

@@ -26,7 +26,7 @@ namespace PWApp
 
         public string Id => "Project";
         public string Version => typeof(clsProject).Assembly.GetName().Version.ToString();
-        public QuaneVelEnumObjectTyp ObjectTyp => QuaneVelEnumObjectTyp.project;
+        public QuaneVelEnumObjectTyp ObjectTyp => QuaneVelEnumObjectTyp.undefined;
 
         /// <summary>File name of the project; empty for a new or template-based project.</summary>
         public string Name { get; private set; } = "";
@@ -213,7 +213,9 @@ namespace PWApp
 
         public string Id { get; }
         public string Version => Catalogue.Version;
-        public QuaneVelEnumObjectTyp ObjectTyp => QuaneVelEnumObjectTyp.F;
+
+        /// <summary>A device in the project (the frame gives windows of such sources the node's header).</summary>
+        public QuaneVelEnumObjectTyp ObjectTyp => QuaneVelEnumObjectTyp.project;
         public string Tagname { get; internal set; }
         public string Address { get; internal set; }
         public string Channel { get; internal set; }
@@ -249,6 +251,15 @@ namespace PWApp
             }
 
             m_Core.PWBO.Project.OnChanged();
+        }
+
+        /// <summary>
+        /// Reports a device transfer's progress to the frame as the node's device (a device descriptor
+        /// with the node's id), which shows it in the node's row of the tree; below 0 the progress ended.
+        /// </summary>
+        internal void ReportProgress(float progress, string text)
+        {
+            m_Core.Frame.SetNonModalProgress(new clsDevice(this), progress, text);
         }
 
         public IAsyncResult BeginSetTagname(string invokeid, string tagname, AsyncCallback callback, object state)
@@ -313,6 +324,20 @@ namespace PWApp
             {
                 child.Collect(list);
             }
+        }
+
+        /// <summary>The device behind a node, as the frame's progress expects it.</summary>
+        private class clsDevice : IQuaneVelDescriptor
+        {
+            public clsDevice(clsProjectNode node)
+            {
+                Id = node.Id;
+                Version = node.Version;
+            }
+
+            public string Id { get; }
+            public string Version { get; }
+            public QuaneVelEnumObjectTyp ObjectTyp => QuaneVelEnumObjectTyp.PwDeviceinfo;
         }
 
         internal XElement ToXml()

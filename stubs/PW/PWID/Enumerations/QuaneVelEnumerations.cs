@@ -130,12 +130,12 @@ namespace PWID.Enumerations
     {
         [Description("Tag name")]
         ProjectViewSort_Tagname,
-        [Description("Device name")]
-        ProjectViewSort_DeviceName,
         [Description("Address")]
         ProjectViewSort_Address,
         [Description("Channel")]
-        ProjectViewSort_Channel
+        ProjectViewSort_Channel,
+        [Description("Device name")]
+        ProjectViewSort_DeviceName
     }
 
     /// <summary>Flags for saving a project.</summary>

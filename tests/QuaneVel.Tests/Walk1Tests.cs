@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using System.Reflection;
+using PWApp;
+using QuaneVel.Classes.Data;
+using QuaneVel.Classes.Helper;
+using Xunit;
+
+namespace QuaneVel.Tests
+{
+    /// <summary>
+    /// Start, command line and exit paths that run without WPF: the /PROT file log and the recent
+    /// file entries App stores at exit.
+    /// </summary>
+    public class Walk1Tests
+    {
+        /// <summary>The core writes its log through the internal clsLog.Add.</summary>
+        private static void CoreLog(clsLog log, string text)
+        {
+            typeof(clsLog).GetMethod("Add", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(log, new object[] { text });
+        }
+
+        [Fact]
+        public void ProtFileGetsEachCoreLogEntryUntilDisposed()
+        {
+            var log = new clsLog();
+            var filename = Path.Combine(Directory.CreateTempSubdirectory().FullName, "prot.log");
+            using (var filelog = new clsFileLogging(log, filename))
+            {
+                CoreLog(log, "Opened a.QVP");
+                CoreLog(log, "Saved a.QVP");
+            }
+
+            CoreLog(log, "Core stopped");
+            var lines = File.ReadAllLines(filename);
+            Assert.Equal(new[] { "Opened a.QVP", "Saved a.QVP" }, Array.ConvertAll(lines, l => l.Substring(l.IndexOf(' ', 11) + 1)));
+        }
+
+        [Fact]
+        public void RecentEntryStampedNowRoundTrips()
+        {
+            // AddRecentFile stamps DateTime.Now (local time); the list read at the next start must give the same moment.
+            var now = DateTime.Now;
+            var fd = clsFileDescription.FactoryFromRegValue(new clsFileDescription(@"C:\p\Plant.QVP", now).ToRegValue());
+            Assert.Equal(now, fd.LastUsed.Value);
+        }
+    }
+}
