@@ -208,7 +208,6 @@ namespace PWApp
         {
             private readonly IQuaneVelProjectNode m_Node;
             private readonly Func<string, IQuaneVelProjectNode, AsyncCallback, object, IAsyncResult> m_Begin;
-            private bool m_Cancelled;
 
             public clsQueuedAction(IQuaneVelProjectNode node, Func<string, IQuaneVelProjectNode, AsyncCallback, object, IAsyncResult> begin)
             {
@@ -223,8 +222,8 @@ namespace PWApp
 
             public IAsyncResult BeginAction(string invokeid, AsyncCallback callback, object state)
             {
-                SetMessage(m_Cancelled ? "Cancelled" : "Running");
-                return m_Cancelled ? null : m_Begin(invokeid, m_Node, callback, state);
+                SetMessage("Running");
+                return m_Begin(invokeid, m_Node, callback, state);
             }
 
             public bool EndAction(IAsyncResult ar)
@@ -242,9 +241,9 @@ namespace PWApp
                 }
             }
 
+            /// <summary>A started node action runs to its end; the dialog then starts no further one.</summary>
             public void CancelAction()
             {
-                m_Cancelled = true;
             }
 
             private void SetMessage(string text)
