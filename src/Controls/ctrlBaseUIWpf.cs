@@ -49,6 +49,18 @@ namespace QuaneVel.Controls
             DataContext = m_ViewModel;
         }
 
+        /// <summary>
+        /// Passes the language on to the view model, which the base call does not reach.
+        /// </summary>
+        public override void SetLanguage(PWUtil.Language.Classes.Language language)
+        {
+            base.SetLanguage(language);
+            if (m_ViewModel != null)
+            {
+                m_ViewModel.SetLanguage(language);
+            }
+        }
+
         #region properties
         /// <summary>
         /// Getter for ViewModel

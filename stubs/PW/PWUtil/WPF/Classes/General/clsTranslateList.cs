@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using PWUtil.WPF.Controls;
 using LanguageTexts = PWUtil.Language.Classes.Language;
 
@@ -12,7 +13,7 @@ namespace PWUtil.WPF.Classes.General
     /// the owner window's title under key "Title", an element's text or content under its Name, a
     /// grid column's header under "gridname.column" (column = its sort member path, else its
     /// index). A nested ctrlBaseWpf translates itself. The text the element had when registered is
-    /// the default.
+    /// the default; a data-bound title or text is left to its binding.
     /// </summary>
     internal class clsTranslateList
     {
@@ -31,12 +32,12 @@ namespace PWUtil.WPF.Classes.General
             {
                 m_Controls.Add(control);
             }
-            else if (element is Window window)
+            else if ((element is Window window) && !BindingOperations.IsDataBound(window, Window.TitleProperty))
             {
                 string text = window.Title;
                 Add("Title", (language, section) => window.Title = language.GetString(section, "Title", text));
             }
-            else if (element is TextBlock textblock)
+            else if ((element is TextBlock textblock) && !BindingOperations.IsDataBound(textblock, TextBlock.TextProperty))
             {
                 string text = textblock.Text;
                 Add(element.Name, (language, section) => textblock.Text = language.GetString(section, element.Name, text));
