@@ -129,9 +129,9 @@ namespace PWApp
                 throw new Exception($"{node.Tagname} is not connected.");
             }
 
-            for (int step = 0; step <= 100; step += 20)
+            for (int step = 20; step <= 100; step += 20)
             {
-                progress(step, $"{text} {node.Tagname}");
+                progress(step / 100f, $"{text} {node.Tagname}");
                 Thread.Sleep(100);
             }
 

@@ -265,7 +265,7 @@ namespace PWApp
             {
                 try
                 {
-                    node.Device.ReadFromDevice(node, (p, t) => m_Core.Frame.SetNonModalProgress(node, p, t));
+                    node.Device.ReadFromDevice(node, node.ReportProgress);
                 }
                 catch (Exception ex)
                 {
