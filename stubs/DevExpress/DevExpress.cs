@@ -90,17 +90,6 @@ namespace DevExpress.Xpf.Docking
             set { SetValue(CaptionProperty, value); }
         }
 
-        public static readonly DependencyProperty AllowCloseProperty = DependencyProperty.Register("AllowClose", typeof(bool), typeof(BaseLayoutItem), new PropertyMetadata(true));
-
-        /// <summary>
-        /// Whether the item's tab offers a close button.
-        /// </summary>
-        public bool AllowClose
-        {
-            get { return (bool)GetValue(AllowCloseProperty); }
-            set { SetValue(AllowCloseProperty, value); }
-        }
-
         internal DockLayoutManager Manager
         {
             get
@@ -188,7 +177,6 @@ namespace DevExpress.Xpf.Docking
                     TextBlock caption = new TextBlock { VerticalAlignment = VerticalAlignment.Center };
                     caption.SetBinding(TextBlock.TextProperty, new Binding("Caption") { Source = item });
                     Button close = new Button { Content = "\u00D7", Margin = new Thickness(6, 0, 0, 0), Padding = new Thickness(3, 0, 3, 0) };
-                    close.SetBinding(VisibilityProperty, new Binding("AllowClose") { Source = item, Converter = new BooleanToVisibilityConverter() });
                     close.Click += (s, a) => Manager?.CloseItem(item);
                     StackPanel header = new StackPanel { Orientation = Orientation.Horizontal };
                     header.Children.Add(caption);
