@@ -20,10 +20,6 @@ namespace PWApp
         protected clsPWApplication Core { get; private set; }
         internal string ProgId { get; private set; }
 
-        public string Id => ProgId;
-        public string Version => GetType().Assembly.GetName().Version.ToString();
-        public QuaneVelEnumObjectTyp ObjectTyp => QuaneVelEnumObjectTyp.PwDeviceinfo;
-
         internal void Initialize(clsPWApplication core, string progid)
         {
             Core = core;

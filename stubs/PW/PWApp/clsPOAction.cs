@@ -99,11 +99,6 @@ namespace PWApp
             });
         }
 
-        public bool EndExchangeProjectNode(IAsyncResult ar)
-        {
-            return clsPWApplication.End<bool>(ar);
-        }
-
         /// <summary>Opens the node's user interface (null node with print_control: prints the project).</summary>
         public void DoProjectNodeAction(string invokeid, IQuaneVelProjectNode node, QuaneVelEnumUserinterfaceType uityp, string uitypinfo)
         {
@@ -176,12 +171,6 @@ namespace PWApp
                 }
             });
         }
-
-        public bool EndConnectProjectNode(IAsyncResult ar) => clsPWApplication.End<bool>(ar);
-        public bool EndDisconnectProjectNode(IAsyncResult ar) => clsPWApplication.End<bool>(ar);
-        public bool EndUploadProjectNode(IAsyncResult ar) => clsPWApplication.End<bool>(ar);
-        public bool EndDownloadProjectNode(IAsyncResult ar) => clsPWApplication.End<bool>(ar);
-        public bool EndDeleteProjectNode(IAsyncResult ar) => clsPWApplication.End<bool>(ar);
 
         /// <summary>
         /// Runs one of the node actions above over several nodes, one after the other, in the frame's
