@@ -59,6 +59,7 @@ namespace QuaneVel.Controls
             base.AddTranslateControl(this.btWindowList);
             base.AddTranslateControl(this.btHelp);
             base.AddTranslateControl(this.btMessages);
+            base.AddTranslateControl(this.btSelectMode);
 
             SetLanguage((Application.Current as App).MainLanguage);
 

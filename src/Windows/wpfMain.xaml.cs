@@ -5,6 +5,7 @@ using PWUtil.Language.Classes;
 using PWUtil.WPF.Windows;
 using PWUtil5;
 using QuaneVel.Classes.ViewModel;
+using QuaneVel.Controls;
 
 namespace QuaneVel.Windows
 {
@@ -34,9 +35,18 @@ namespace QuaneVel.Windows
             ViewModel.SetLanguage(language);
         }
 
+        /// <summary>
+        /// The exclusive add-in asks for no border; there the window keeps its frame unless it was
+        /// started seamless. Other contents get the style they ask for.
+        /// </summary>
         private void ApplyWindowStyle()
         {
-            WindowStyle = m_WindowFrame ? ViewModel.WindowStyle : WindowStyle.None;
+            if (!m_WindowFrame)
+                WindowStyle = WindowStyle.None;
+            else if (ViewModel.MainContent is ctrlMainCntExclusivAddin)
+                WindowStyle = WindowStyle.SingleBorderWindow;
+            else
+                WindowStyle = ViewModel.WindowStyle;
         }
 
         private void ViewModel_PropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -30,10 +30,10 @@ namespace QuaneVel.Tests
         }
 
         [Fact]
-        public void InvalidUiTypFailsTheNumberCheck()
+        public void InvalidUiTypIsLeftUnset()
         {
-            var desc = new clsEntryPointDesc("ADDIN1|nonsense");
-            Assert.Throws<FormatException>(() => Convert.ToInt32(desc.UiTyp.ToString()));
+            // App then finds /UITYPE empty and reports it as invalid.
+            Assert.Null(new clsEntryPointDesc("ADDIN1|nonsense").UiTyp);
         }
     }
 }

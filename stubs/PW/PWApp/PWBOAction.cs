@@ -138,7 +138,17 @@ namespace PWApp
                 return false;
             }
 
-            m_Core.RunWithProgressWindow(invokeid, "Opening " + Path.GetFileName(filename), m_Core.PWBO.Project, progress => m_Core.PWBO.Project.Load(filename, progress));
+            try
+            {
+                m_Core.RunWithProgressWindow(invokeid, "Opening " + Path.GetFileName(filename), m_Core.PWBO.Project, progress => m_Core.PWBO.Project.Load(filename, progress));
+            }
+            catch
+            {
+                // A failed or cancelled load leaves no part of the file behind.
+                m_Core.PWBO.Project.Clear();
+                throw;
+            }
+
             m_Core.PWBO.Project.SetName(keepname ? filename : "");
             m_Core.PWBO.Log.Add("Opened " + filename);
             return true;

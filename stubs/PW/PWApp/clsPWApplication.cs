@@ -96,25 +96,38 @@ namespace PWApp
 
         /// <summary>
         /// Runs work on a worker thread behind the frame's progress window, which shows what work
-        /// reports; returns when the window is closed and rethrows work's error.
+        /// reports; returns when the work has ended and rethrows its error. Cancel in the window
+        /// stops the work at its next report.
         /// </summary>
         internal void RunWithProgressWindow(string invokeid, string title, IQuaneVelDescriptor src, Action<Action<float, string>> work)
         {
             Exception error = null;
-            var wnd = Frame.GetProgressWindow(clsGuid.GetGuid(false), invokeid, (s, e) => ThreadPool.QueueUserWorkItem(_ =>
+            using (var done = new ManualResetEvent(false))
             {
-                try
+                // The window's cancel token lives while its loaded callback runs, so the work runs in it.
+                var wnd = Frame.GetProgressWindow(clsGuid.GetGuid(false), invokeid, (s, e) =>
                 {
-                    work((progress, text) => e.Window.EndProgress(e.Window.BeginProgress(progress, text, null, null)));
-                }
-                catch (Exception ex)
-                {
-                    error = ex;
-                }
+                    try
+                    {
+                        work((progress, text) =>
+                        {
+                            ((IQuaneVelWindow1)e.Window).ProgressCancellationToken.ThrowIfCancellationRequested();
+                            e.Window.EndProgress(e.Window.BeginProgress(progress, text, null, null));
+                        });
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
 
-                e.Window.BeginUnload(invokeid, null, null);
-            }), title, src);
-            wnd.EndShow(wnd.BeginShow(invokeid, null, null));
+                    done.Set();
+                    e.Window.BeginUnload(invokeid, null, null);
+                }, title, src);
+                wnd.EndShow(wnd.BeginShow(invokeid, null, null));
+                // Cancel closes the window before the work has seen it.
+                done.WaitOne();
+            }
+
             if (error != null)
             {
                 throw error;

@@ -6,7 +6,8 @@ namespace PWUtil.WPF.Classes.Data
         public clsColumnFilterItem(string value, object comparevalue, string imagename = null)
         {
             Value = value;
-            CompareValue = comparevalue;
+            // A choice given no compare value compares with its own text.
+            CompareValue = comparevalue ?? value;
             ImageName = imagename;
         }
 

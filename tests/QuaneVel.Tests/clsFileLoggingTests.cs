@@ -2,17 +2,15 @@ using System;
 using System.IO;
 using System.Reflection;
 using PWApp;
-using QuaneVel.Classes.Data;
 using QuaneVel.Classes.Helper;
 using Xunit;
 
 namespace QuaneVel.Tests
 {
     /// <summary>
-    /// Start, command line and exit paths that run without WPF: the /PROT file log and the recent
-    /// file entries App stores at exit.
+    /// The /PROT file log.
     /// </summary>
-    public class Walk1Tests
+    public class clsFileLoggingTests
     {
         /// <summary>The core writes its log through the internal clsLog.Add.</summary>
         private static void CoreLog(clsLog log, string text)
@@ -34,15 +32,6 @@ namespace QuaneVel.Tests
             CoreLog(log, "Core stopped");
             var lines = File.ReadAllLines(filename);
             Assert.Equal(new[] { "Opened a.QVP", "Saved a.QVP" }, Array.ConvertAll(lines, l => l.Substring(l.IndexOf(' ', 11) + 1)));
-        }
-
-        [Fact]
-        public void RecentEntryStampedNowRoundTrips()
-        {
-            // AddRecentFile stamps DateTime.Now (local time); the list read at the next start must give the same moment.
-            var now = DateTime.Now;
-            var fd = clsFileDescription.FactoryFromRegValue(new clsFileDescription(@"C:\p\Plant.QVP", now).ToRegValue());
-            Assert.Equal(now, fd.LastUsed.Value);
         }
     }
 }

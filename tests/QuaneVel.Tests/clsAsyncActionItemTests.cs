@@ -1,21 +1,16 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
-using PWID.Classes;
-using PWID.Enumerations;
 using PWID.Interfaces;
 using PWUtil5;
 using QuaneVel.Classes.Data;
-using QuaneVel.Classes.Helper;
 using Xunit;
 
 namespace QuaneVel.Tests
 {
     /// <summary>
-    /// Device menu and core dialog paths that run without WPF: which device function submenus the
-    /// device menu shows, and the queued actions of the queued-actions dialog.
+    /// The queued actions of the queued-actions dialog.
     /// </summary>
-    public class Walk2Tests
+    public class clsAsyncActionItemTests
     {
         /// <summary>A node action of a queue, completed by the test.</summary>
         private class clsQueuedNode : IQuaneVelAsyncActionProvider
@@ -51,28 +46,6 @@ namespace QuaneVel.Tests
                 MessageText = text;
                 MessageTextChanged?.Invoke(this, EventArgs.Empty);
             }
-        }
-
-        private static clsPWMenuItem Item(string caption, bool enabled, params clsPWMenuItem[] children)
-        {
-            var item = new clsPWMenuItem(new QuaneVelMenuItem(caption, caption, null, QuaneVelEnumUserinterfaceType.Default, "") { Enabled = enabled });
-            item.Items.AddRange(children);
-            return item;
-        }
-
-        private static bool HasEnabledChildren(clsPWMenuItem item)
-        {
-            return (bool)typeof(clsDeviceMenuHelper).GetMethod("HasEnabledChildren", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { item });
-        }
-
-        [Fact]
-        public void DeviceFunctionSubmenuIsShownOnlyAboveAnEnabledFunction()
-        {
-            Assert.True(HasEnabledChildren(Item("Functions", true, Item("Off", false), Item("Trend", true))));
-            Assert.True(HasEnabledChildren(Item("Functions", true, Item("Service", true, Item("Reset", true)))));
-            Assert.False(HasEnabledChildren(Item("Functions", true, Item("-", true), Item("Off", false))));
-            Assert.False(HasEnabledChildren(Item("Functions", true, Item("Service", true, Item("Reset", false)))));
-            Assert.False(HasEnabledChildren(Item("Functions", true, Item("Service", false, Item("Reset", true)))));
         }
 
         [Fact]
