@@ -22,6 +22,18 @@ namespace QuaneVelPlugins
                 : new QuaneVelMenuItem[0];
         }
 
+        /// <summary>Names the window after the user interface it shows, as a plug-in's user interface does.</summary>
+        internal static void SetCaption(IQuaneVelWindow window, string caption)
+        {
+            window.BeginSetCaption(clsGuid.GetGuid(false), caption, null, null);
+        }
+
+        /// <summary>The name of a device user interface.</summary>
+        internal static string DeviceCaption(QuaneVelEnumUserinterfaceType uityp)
+        {
+            return uityp == QuaneVelEnumUserinterfaceType.Edit ? "Parameter" : uityp == QuaneVelEnumUserinterfaceType.DeviceDescription ? "Device description" : uityp.ToString();
+        }
+
         internal static IAsyncResult Completed<T>(T result, AsyncCallback callback, object state)
         {
             var ar = new AsyncResult<T>(callback, state);

@@ -36,6 +36,7 @@ namespace QuaneVelPlugins
         {
             m_Source = source;
             Fill();
+            clsPluginHelper.SetCaption(window, clsPluginHelper.DeviceCaption(uityp));
             clsPWApplication.Current.PWBO.Project.CollectionChangeEvent += Project_CollectionChangeEvent;
             return clsPluginHelper.Completed(true, callback, state);
         }

@@ -33,6 +33,7 @@ namespace QuaneVelPlugins
         {
             m_NodeId = uitypinfo;
             Fill();
+            clsPluginHelper.SetCaption(window, string.IsNullOrEmpty(m_NodeId) ? "Project report" : "Device report");
             clsPWApplication.Current.PWBO.Project.CollectionChangeEvent += Project_CollectionChangeEvent;
             return clsPluginHelper.Completed(true, callback, state);
         }
@@ -102,6 +103,7 @@ namespace QuaneVelPlugins
         public IAsyncResult BeginInitialise(IQuaneVelWindow window, IQuaneVelDescriptor source, QuaneVelEnumUserinterfaceType uityp, string uitypinfo, AsyncCallback callback, object state)
         {
             m_ShowValues.Checked = ctrlReport.ShowValues;
+            clsPluginHelper.SetCaption(window, "Project report options");
             return clsPluginHelper.Completed(true, callback, state);
         }
 

@@ -35,6 +35,7 @@ namespace PWApp
         public IAsyncResult BeginInitialise(IQuaneVelWindow window, IQuaneVelDescriptor source, QuaneVelEnumUserinterfaceType uityp, string uitypinfo, AsyncCallback callback, object state)
         {
             m_PWUA = (clsPWUA)source;
+            window.BeginSetCaption(clsGuid.GetGuid(false), "User administration", null, null);
             m_UserName.Text = m_PWUA.UserName;
             m_Active.Checked = m_PWUA.UserAuthenticationActive;
             foreach (QuaneVelEnumUserRole role in Enum.GetValues(typeof(QuaneVelEnumUserRole)))
