@@ -172,6 +172,7 @@ namespace QuaneVel.Classes.Data
             OnPropertyChanged("DeviceType");
             OnPropertyChanged("OnlineState");
             OnPropertyChanged("HasChildren");
+            OnPropertyChanged("Level");
             OnPropertyChanged("Indent");
             OnPropertyChanged("IsVisible");
         }
