@@ -922,8 +922,8 @@ namespace QuaneVelNetWPF
                         // configuration is equivalent. FDT_VALUE is first resolved to the type and
                         // info the node declares, and a PROJECTNAVIGATOR info loses its
                         // "FUNCTIONID=" prefix, so "FUNCTIONID=42" and "42" both compare as "42".
-                        // The same normalisation is applied to each candidate's PWCtrl, and only
-                        // the info strings are compared in the end.
+                        // The same normalisation is applied to each candidate's PWCtrl, and both
+                        // type and info must match.
                         if ((vmResult == null) && (src != null) && (src is IQuaneVelProjectNode node) &&
                             (src is IQuaneVelControlInformation))
                         {
@@ -975,7 +975,7 @@ namespace QuaneVelNetWPF
                                             uitypeinfo1 = uitypeinfo1.Substring("FUNCTIONID=".Length);
                                         }
 
-                                        if (uitypeinfo1 == uitypeinfo2)
+                                        if ((uitype1 == uitype2) && (uitypeinfo1 == uitypeinfo2))
                                         {
                                             vmResult = ui;
                                             break;

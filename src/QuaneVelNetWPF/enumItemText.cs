@@ -49,9 +49,9 @@ namespace QuaneVelNetWPF {
     /// The default texts here read "ad" where "at" appears in the member names; the English shown
     /// to users comes from the Description, not from the name.
     /// </summary>
-    [System.ComponentModel.Description("load ad start")]
+    [System.ComponentModel.Description("load at start")]
     AddinLoadAtStart = 18,
-    [System.ComponentModel.Description("not load ad start")]
+    [System.ComponentModel.Description("not load at start")]
     AddinNotLoadAtStart = 19,
     [System.ComponentModel.Description("loaded")]
     AddinLoadStateLoaded = 20,

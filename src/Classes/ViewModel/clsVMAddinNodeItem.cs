@@ -150,17 +150,11 @@ namespace QuaneVel.Classes.ViewModel
             get
             {
                 enumAddinLoadState ret = enumAddinLoadState.NotLoaded;
-                // A protected add-in that is not loaded is still reported as Loaded, not
-                // NotLoaded.
                 if (this.IsProtected)
                 {
                     if (this.IsLoaded)
                     {
                         ret = enumAddinLoadState.LoadedProtected;
-                    }
-                    else
-                    {
-                        ret = enumAddinLoadState.Loaded;
                     }
                 }
                 else if (this.IsLoaded)

@@ -270,15 +270,12 @@ namespace QuaneVel.Classes.ViewModel
                 {
                     case enumCatalogueNodeColumn.colVisible:
                         item = new PWUtil.WPF.Classes.Data.clsColumnFilterItem(app.GetString(enumItemText.Selected), true);
-                        // The match list holds CompareValue objects; for this column those are the
-                        // booleans given above, so this string test does not find them and the
-                        // rebuilt choices start unticked.
-                        if (filterlist != null && filterlist.Contains("Selected"))
+                        if (filterlist != null && filterlist.Contains(item.CompareValue))
                             item.UseAsFilter = true;
                         list.Add("Selected", item);
 
                         item = new PWUtil.WPF.Classes.Data.clsColumnFilterItem(app.GetString(enumItemText.NotSelected), false);
-                        if (filterlist != null && filterlist.Contains("Not selected"))
+                        if (filterlist != null && filterlist.Contains(item.CompareValue))
                             item.UseAsFilter = true;
                         list.Add("Not selected", item);
                         break;
@@ -291,9 +288,7 @@ namespace QuaneVel.Classes.ViewModel
                             // key would make Add throw.
                             string key = app.GetString(ToolFunctions.ParseEnum<enumItemText>("CatalogueNodeInstallState" + installstate.ToString(), enumItemText.CatalogueNodeInstallStateNotInstalled));
                             item = new PWUtil.WPF.Classes.Data.clsColumnFilterItem(key, installstate, "ImageDtm" + installstate.ToString());
-                            // For this column the match list holds enum values, so this string
-                            // test against the translated key does not find them.
-                            if (filterlist != null && filterlist.Contains(key))
+                            if (filterlist != null && filterlist.Contains(item.CompareValue))
                                 item.UseAsFilter = true;
                             list.Add(key, item);
                         }
