@@ -45,10 +45,6 @@ namespace QuaneVelNetWPF {
     ColumnPopupSelectAll = 16,
     [System.ComponentModel.Description("Unselect all")]
     ColumnPopupUnselectAll = 17,
-    /// <summary>
-    /// The default texts here read "ad" where "at" appears in the member names; the English shown
-    /// to users comes from the Description, not from the name.
-    /// </summary>
     [System.ComponentModel.Description("load at start")]
     AddinLoadAtStart = 18,
     [System.ComponentModel.Description("not load at start")]
