@@ -6,6 +6,7 @@ using System.Windows.Markup;
 using System.Windows.Threading;
 using QuaneVel.Classes.ViewModel;
 using QuaneVelNetWPF;
+using PWUtil.WPF.Classes.GridControl;
 
 namespace QuaneVel.Controls
 {
@@ -68,11 +69,11 @@ namespace QuaneVel.Controls
         }
 
         /// <summary>
-        /// Any double click on the grid adds the currently selected device.
+        /// A double click on a row adds the currently selected device.
         /// </summary>
         private void gridData_PreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            if (sender is DataGrid)
+            if (sender is DataGrid && DataGridUtil.GetSelectedRow((DataGrid)sender, e) != null)
             {
                 ((clsVMAddDeviceUI)ViewModel).CommandAddDevice.Execute(null);
             }

@@ -198,6 +198,12 @@ public partial class ctrlEmbeddedWPFControlContainer :
         catch (Exception ex)
         {
             m_LoadActive = false;
+            // Once subscribed, a failed container is released, so the application keeps neither
+            // it nor its header item alive.
+            if (m_PWApp != null)
+            {
+                ReleasePWCtrl();
+            }
             throw ex;
         }
     }
@@ -302,13 +308,13 @@ public partial class ctrlEmbeddedWPFControlContainer :
         }
         catch (Exception ex)
         {
-            // Disposes and clears a control that was already stored, ignoring errors from Dispose
-            // so the original exception is the one rethrown.
-            if (m_PWCtrl is IDisposable)
+            // Disposes the control, stored or not yet, and clears the field, ignoring errors from
+            // Dispose so the original exception is the one rethrown.
+            if (pwctrl is IDisposable)
             {
                 try
                 {
-                    ((IDisposable)m_PWCtrl).Dispose();
+                    ((IDisposable)pwctrl).Dispose();
                 }
                 catch
                 {
@@ -379,7 +385,8 @@ public partial class ctrlEmbeddedWPFControlContainer :
             {
                 try
                 {
-                    if (m_PWCtrl.EndUnload(result))
+                    // After CancelUnload the window stays open, so it keeps its control.
+                    if (m_PWCtrl.EndUnload(result) && !m_CancelUnload)
                     {
                         ReleasePWCtrl();
                     }
@@ -705,8 +712,9 @@ public partial class ctrlEmbeddedWPFControlContainer :
                 else
                 {
                     // With no control (the load failed or it was already released), unloading
-                    // counts as successful.
+                    // counts as successful; what the load left is released as well.
                     flag = true;
+                    ReleasePWCtrl();
                 }
                 if (flag)
                 {

@@ -490,7 +490,9 @@ namespace QuaneVel.Controls
                         DataGridRow selectedrow = DataGridUtil.GetSelectedRow(grid, e);
                         if (selectedrow != null)
                         {
-                            string colname = DataGridUtil.GetSelectedCell(grid, e).Column.GetValue(DataGridUtil.NameProperty).ToString();
+                            // Over the row header no cell is found; the click then counts as one
+                            // outside the check box column.
+                            string colname = DataGridUtil.GetSelectedCell(grid, e)?.Column.GetValue(DataGridUtil.NameProperty).ToString();
                             clsVMNodeItem node = selectedrow.DataContext as clsVMNodeItem;
                             if (node != null)
                             {

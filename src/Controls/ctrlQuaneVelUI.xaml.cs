@@ -142,6 +142,11 @@ namespace QuaneVel.Controls
                         pwwndctrl = new ctrlEmbeddedWPFControlContainer(source, uitype, uitypeinfo, null);
                     }
                     this.shaddowBottom.Visibility = Visibility.Collapsed;
+                    // Without an edit interface and without a given window only the label shows.
+                    if (pwwndctrl == null)
+                    {
+                        return null;
+                    }
                     m_ViewModel.PWCtrl = pwwndctrl;
                     this.hostWindowsWPF.Content = pwwndctrl;
                     // The window is set on the view model before showing, so the catch below can

@@ -1372,9 +1372,10 @@ namespace QuaneVelNetWPF
                 PWApp = null;
             }
 
-            Environment.Exit(0);
-
             base.OnExit(e);
+
+            // The exit code given to Shutdown, such as -1 after a failed start, ends the process.
+            Environment.Exit(e.ApplicationExitCode);
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using PWUtil.WPF.Windows;
 using PWUtil.WPF.Classes.General;
+using PWUtil.WPF.Classes.GridControl;
 using PWID.Interfaces;
 using QuaneVel.Classes.ViewModel;
 using QuaneVel.Properties;
@@ -124,8 +125,8 @@ namespace QuaneVel.Windows
 
         private void gridData_PreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)
 		{
-                    // Any double click on the grid runs the add command, not only one on a row.
-                    if (sender is DataGrid)
+                    // Only a double click on a row runs the add command.
+                    if (sender is DataGrid && DataGridUtil.GetSelectedRow((DataGrid)sender, e) != null)
                     {
                         m_Viewmodel.CommandAddDevice.Execute(null);
                     }

@@ -140,7 +140,7 @@ namespace QuaneVel.Windows
 
         // Invoking an empty delegate at Background priority lets pending higher-priority work,
         // such as layout and render, run first. The flag keeps nested calls from starting another
-        // such pump.
+        // such pump; only the call that set it clears it.
         if (m_DispatcherActive == false)
         {
           m_DispatcherActive = true;
@@ -149,12 +149,12 @@ namespace QuaneVel.Windows
             {
             })
           );
+          m_DispatcherActive = false;
         }
       }
       catch (Exception)
       {
       }
-      m_DispatcherActive = false;
     }
 
     /// <summary>
@@ -284,11 +284,20 @@ namespace QuaneVel.Windows
     }
 
     /// <summary>
-    /// After the loaded callback finishes, the token source is disposed and cleared. From then on
-    /// the token reads as None and the Cancel button no longer signals it.
+    /// After the loaded callback finishes, it is ended, so an exception it threw is shown, and the
+    /// token source is disposed and cleared. From then on the token reads as None and the Cancel
+    /// button no longer signals it.
     /// </summary>
     private void WindowLoadedDone_Callback(IAsyncResult ar)
     {
+      try
+      {
+        m_WindowloadedCallback.EndInvoke(ar);
+      }
+      catch (Exception ex)
+      {
+        PWDebug.ShowException(ex);
+      }
       lock (m_LockObject)
       {
         if (m_CancelTokenSource != null)

@@ -165,11 +165,13 @@ namespace QuaneVel.Classes.General
                 {
                     m_ProgressValue = param.Result1;
                     m_ProgressStateText = param.Result2;
-                    if (m_ProgressCallback != null)
+                    // Read once, as an unload on another thread may clear the field meanwhile.
+                    Action<clsQuaneVelProgressWindow> progresscallback = m_ProgressCallback;
+                    if (progresscallback != null)
                     {
                         // The callback gets the window itself and reads ProgressValue and
                         // ProgressStateText, so both are set first.
-                        m_ProgressCallback(this);
+                        progresscallback(this);
                     }
                 }
                 catch (Exception ex)

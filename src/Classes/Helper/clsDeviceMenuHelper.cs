@@ -396,7 +396,8 @@ namespace QuaneVel.Classes.Helper
                     // is no parent to supply one.
                     do_action = clip_node_catalog.RequiredProtocols.Count == 0;
                 }
-                else
+                // A node without catalogue entry supports no protocol, so it offers no paste.
+                else if (node_catalog != null)
                 {
                     // Under a node, paste is offered when at least one protocol the target
                     // supports matches, by Id, a protocol the clipboard device requires. Both

@@ -64,6 +64,7 @@ namespace QuaneVel.Classes.ViewModel
                 CompanyIcon = Imaging.CreateBitmapSourceFromHIcon(companyicon.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                 // Frozen so the bitmap can be used from other threads.
                 CompanyIcon.Freeze();
+                companyicon.Dispose();
             }
             ApplicationDirectory = System.Windows.Forms.Application.StartupPath;
 			// Falls back to the startup path when the registry value is missing.

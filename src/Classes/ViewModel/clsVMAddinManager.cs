@@ -180,6 +180,14 @@ namespace QuaneVel.Classes.ViewModel
                         }
                 }
 
+                // Choices rebuilt after a forced reload keep the ticks of the match list in use.
+                if (m_ColumnFilterItemMatchList.ContainsKey(columnindex))
+                {
+                    foreach (var pair in list)
+                    {
+                        pair.Value.UseAsFilter = m_ColumnFilterItemMatchList[columnindex].Contains(pair.Value.CompareValue);
+                    }
+                }
                 m_ColumnFilterItemList[columnindex] = list;
             }
             return list;
@@ -248,7 +256,8 @@ namespace QuaneVel.Classes.ViewModel
         #region Methoden
         /// <summary>
         /// Loads all add-ins only once unless force is set; a forced reload also drops cached
-        /// filter choices, but checked match lists and column texts stay in use.
+        /// filter choices, but checked match lists and column texts stay in use, and rebuilt
+        /// choices show their ticks.
         /// </summary>
         public void InitializeData(bool force = false)
         {

@@ -138,6 +138,7 @@ namespace QuaneVel.Classes.ViewModel
             this.m_ShowDetailsCaption = language.GetString(CLNGSECTION, "ShowDetailsCaption", CDEF_SHOWDETAILSCAPTION);
 
             OnPropertyChanged("Title");
+            OnPropertyChanged("ShowDetailsCaption");
         }
         
         /// <summary>

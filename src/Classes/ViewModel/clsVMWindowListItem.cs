@@ -45,10 +45,15 @@ namespace QuaneVel.Classes.ViewModel
                     Name = "QuaneVel Window";
                 }
 
-                // Falls back to the application icon whenever the source gives no icon.
+                // Falls back to the application icon whenever the source gives no icon; that icon
+                // is this item's own and is disposed once the bitmap is made.
+                DI.Icon ownicon = null;
                 if (icon == null)
                 {
-                    icon = new DI.Icon(W.Application.GetResourceStream(new Uri(@"pack://application:,,,/QuaneVelFrameWPF;component\Resources\QuaneVel.ico")).Stream);
+                    using (var stream = W.Application.GetResourceStream(new Uri(@"pack://application:,,,/QuaneVelFrameWPF;component\Resources\QuaneVel.ico")).Stream)
+                    {
+                        icon = ownicon = new DI.Icon(stream);
+                    }
                 }
 
                 if (icon != null)
@@ -57,6 +62,10 @@ namespace QuaneVel.Classes.ViewModel
                     // Freezing makes the bitmap read-only so it can be shared across threads and
                     // by several bindings.
                     Icon.Freeze();
+                }
+                if (ownicon != null)
+                {
+                    ownicon.Dispose();
                 }
             }
 
