@@ -101,20 +101,20 @@ public partial class ctrlEmbeddedWPFControlContainer :
         /// </summary>
         private static bool FactoryShowUnloadCtrlProgress(IQuaneVelControl pwctrl)
     {
-        bool flag = false;
+        bool unloaded = false;
         // The dialog supplies the callback and state; the argument array is ignored.
-        Func<object[], AsyncCallback, object, IAsyncResult> func = (object[] args, AsyncCallback callback, object lstate) => pwctrl.BeginUnload(callback, lstate);
-        Func<IAsyncResult, object> func2 = (IAsyncResult x) => pwctrl.EndUnload(x);
-        Func<bool> func3 = () => true;
-        clsProgressWindowResources clsProgressWindowResources = new clsProgressWindowResources("Close user interface");
-        clsProgressWindowResources.State1 = "Window will be closed.";
-        clsProgressWindowResources.State2 = "Please wait ...";
-        object obj = ((IQuaneVelFrameConnector)Application.Current).ShowProgressDialog(clsProgressWindowResources, func, func2, func3, (object)false);
-        if (obj is bool)
+        Func<object[], AsyncCallback, object, IAsyncResult> beginaction = (object[] args, AsyncCallback callback, object lstate) => pwctrl.BeginUnload(callback, lstate);
+        Func<IAsyncResult, object> endaction = (IAsyncResult x) => pwctrl.EndUnload(x);
+        Func<bool> cancelaction = () => true;
+        clsProgressWindowResources resources = new clsProgressWindowResources("Close user interface");
+        resources.State1 = "Window will be closed.";
+        resources.State2 = "Please wait ...";
+        object result = ((IQuaneVelFrameConnector)Application.Current).ShowProgressDialog(resources, beginaction, endaction, cancelaction, false);
+        if (result is bool)
         {
-            flag = (bool)obj;
+            unloaded = (bool)result;
         }
-        return flag;
+        return unloaded;
     }
 
     /// <summary>
@@ -230,26 +230,26 @@ public partial class ctrlEmbeddedWPFControlContainer :
             }
             else
             {
-                string text = "";
+                string progid = "";
                 QuaneVelEnumWindowDisplayTyp windowdisplaytyp = QuaneVelEnumWindowDisplayTyp.no_display;
                 bool isframemain = false;
-                text = modUseCase.GetUserInterfaceProgId(m_Source, m_UiTyp, m_UiTypInfo, ref windowdisplaytyp, ref isframemain);
-                if (text != "")
+                progid = modUseCase.GetUserInterfaceProgId(m_Source, m_UiTyp, m_UiTypInfo, ref windowdisplaytyp, ref isframemain);
+                if (progid != "")
                 {
                     string assemblyname = "";
                     // When "|" or "." occurs, NextString fills the assembly name or the main class
-                    // from text, which it receives by ref. Without the separator that part stays
-                    // empty, and what is left in text is used as the type name.
-                    if (text.IndexOf("|") >= 0)
+                    // from progid, which it receives by ref. Without the separator that part stays
+                    // empty, and what is left in progid is used as the type name.
+                    if (progid.IndexOf("|") >= 0)
                     {
-                        assemblyname = clsStringUtil.NextString(ref text, "|");
+                        assemblyname = clsStringUtil.NextString(ref progid, "|");
                     }
                     string mainclass = "";
-                    if (text.IndexOf(".") >= 0)
+                    if (progid.IndexOf(".") >= 0)
                     {
-                        mainclass = clsStringUtil.NextString(ref text, ".");
+                        mainclass = clsStringUtil.NextString(ref progid, ".");
                     }
-                    pwctrl = (IQuaneVelControl)modAssemby.LoadObject(assemblyname, text, mainclass, "IQuaneVelControl", "Window", m_Source);
+                    pwctrl = (IQuaneVelControl)modAssemby.LoadObject(assemblyname, progid, mainclass, "IQuaneVelControl", "Window", m_Source);
                 }
                 else
                 {
@@ -296,7 +296,7 @@ public partial class ctrlEmbeddedWPFControlContainer :
             if (m_PWCtrl is System.Windows.Forms.UserControl)
             {
                 System.Windows.Forms.UserControl child = m_PWCtrl as System.Windows.Forms.UserControl;
-                hostWindowsForms.Child = (System.Windows.Forms.Control)child;
+                hostWindowsForms.Child = child;
                 hostWindowsForms.Visibility = Visibility.Visible;
             }
             else if (m_PWCtrl is System.Windows.Controls.UserControl)
@@ -442,18 +442,18 @@ public partial class ctrlEmbeddedWPFControlContainer :
         try
         {
             PWDebug.TraceIn();
-            bool flag = false;
+            bool success = false;
             ActionParameterResult1<string> actionParameterResult = (ActionParameterResult1<string>)state;
             AsyncResult<bool> asyncResult = (AsyncResult<bool>)actionParameterResult.AsyncResult;
             Exception done = null;
             try
             {
                 m_Text = actionParameterResult.Result1;
-                flag = true;
+                success = true;
                 EventHandler<QuaneVelEventActionBaseArgs> setCaptionEvent = this.SetCaptionEvent;
                 if (setCaptionEvent != null)
                 {
-                    setCaptionEvent(this, new QuaneVelEventActionBaseArgs(actionParameterResult.InvokeId, flag, done));
+                    setCaptionEvent(this, new QuaneVelEventActionBaseArgs(actionParameterResult.InvokeId, success, done));
                 }
             }
             catch (Exception ex)
@@ -466,13 +466,13 @@ public partial class ctrlEmbeddedWPFControlContainer :
             }
             else
             {
-                asyncResult.SetAsCompleted(flag, completedsynchronously: false);
+                asyncResult.SetAsCompleted(success, completedsynchronously: false);
             }
             PWDebug.TraceOut();
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            PWDebug.ShowException(ex2);
+            PWDebug.ShowException(ex);
         }
     }
 
@@ -539,13 +539,13 @@ public partial class ctrlEmbeddedWPFControlContainer :
         try
         {
             PWDebug.TraceIn();
-            bool flag = false;
+            bool success = false;
             ActionParameter actionParameter = (ActionParameter)state;
             AsyncResult<bool> asyncResult = (AsyncResult<bool>)actionParameter.AsyncResult;
             Exception done = null;
             try
             {
-                flag = true;
+                success = true;
                 // While an asynchronous load is still active, the control is null but m_LoadActive
                 // is true, so the show succeeds without touching a control.
                 if ((m_PWCtrl == null) & !m_LoadActive)
@@ -561,9 +561,9 @@ public partial class ctrlEmbeddedWPFControlContainer :
             {
                 done = ex;
             }
-            // flag is already true here, so even a failed show reports true alongside the
+            // success is already true here, so even a failed show reports true alongside the
             // exception in done.
-            QuaneVelEventActionBaseArgs e = new QuaneVelEventActionBaseArgs(actionParameter.InvokeId, flag, done);
+            QuaneVelEventActionBaseArgs e = new QuaneVelEventActionBaseArgs(actionParameter.InvokeId, success, done);
             EventHandler<QuaneVelEventActionBaseArgs> showEvent = m_ShowEvent;
             if (showEvent != null)
             {
@@ -580,13 +580,13 @@ public partial class ctrlEmbeddedWPFControlContainer :
             }
             else
             {
-                asyncResult.SetAsCompleted(flag, completedsynchronously: false);
+                asyncResult.SetAsCompleted(success, completedsynchronously: false);
             }
             PWDebug.TraceOut();
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            PWDebug.ShowException(ex2);
+            PWDebug.ShowException(ex);
         }
     }
 
@@ -645,60 +645,60 @@ public partial class ctrlEmbeddedWPFControlContainer :
         {
             PWDebug.TraceIn();
             Exception done = null;
-            bool flag = false;
+            bool unloaded = false;
             ActionParameterResult1<bool> actionParameterResult = state as ActionParameterResult1<bool>;
             AsyncResult<bool> asyncResult = actionParameterResult.AsyncResult as AsyncResult<bool>;
             // Result1 carries the verbose flag from BeginUnload.
-            bool result = actionParameterResult.Result1;
+            bool verbose = actionParameterResult.Result1;
             try
             {
                 if (m_PWCtrl != null)
                 {
-                    QuaneVelEventCancelBaseArgs quaneVelEventCancelBaseArgs = new QuaneVelEventCancelBaseArgs(actionParameterResult.InvokeId);
+                    QuaneVelEventCancelBaseArgs cancelArgs = new QuaneVelEventCancelBaseArgs(actionParameterResult.InvokeId);
                     EventHandler<QuaneVelEventCancelBaseArgs> unloadValidEvent = m_UnloadValidEvent;
                     if (unloadValidEvent != null)
                     {
-                        unloadValidEvent(this, quaneVelEventCancelBaseArgs);
+                        unloadValidEvent(this, cancelArgs);
                     }
-                    flag = !quaneVelEventCancelBaseArgs.Cancel;
-                    if (flag)
+                    unloaded = !cancelArgs.Cancel;
+                    if (unloaded)
                     {
-                        if (result && m_Source is IQuaneVelProjectNode)
+                        if (verbose && m_Source is IQuaneVelProjectNode)
                         {
                             // Released here only when the dialog reported true.
-                            flag = FactoryShowUnloadCtrlProgress(m_PWCtrl);
-                            if (flag && m_PWCtrl != null)
+                            unloaded = FactoryShowUnloadCtrlProgress(m_PWCtrl);
+                            if (unloaded && m_PWCtrl != null)
                             {
                                 ReleasePWCtrl();
                             }
                         }
                         else if (m_PWCtrl != null)
                         {
-                            IAsyncResult asyncResult2 = m_PWCtrl.BeginUnload(QuaneVelControlEvents_OnUnload, null);
-                            if (asyncResult2 != null)
+                            IAsyncResult unloadResult = m_PWCtrl.BeginUnload(QuaneVelControlEvents_OnUnload, null);
+                            if (unloadResult != null)
                             {
                                 // Each pass makes an empty Invoke at Background priority, so
                                 // queued dispatcher work of higher priority runs while this method
                                 // waits.
                                 while (true)
                                 {
-                                    if (asyncResult2.IsCompleted)
+                                    if (unloadResult.IsCompleted)
                                     {
                                         // If QuaneVelControlEvents_OnUnload has already released
-                                        // the control, flag keeps its true value and the window is
+                                        // the control, unloaded keeps its true value and the window is
                                         // still removed.
                                         if (m_PWCtrl == null)
                                         {
                                             break;
                                         }
-                                        flag = m_PWCtrl.EndUnload(asyncResult2);
+                                        unloaded = m_PWCtrl.EndUnload(unloadResult);
                                         break;
                                     }
                                     // Set by CancelUnload; stops waiting and reports the unload as
                                     // not done.
                                     if (m_CancelUnload)
                                     {
-                                        flag = false;
+                                        unloaded = false;
                                         break;
                                     }
                                     Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new Action(delegate
@@ -713,10 +713,10 @@ public partial class ctrlEmbeddedWPFControlContainer :
                 {
                     // With no control (the load failed or it was already released), unloading
                     // counts as successful; what the load left is released as well.
-                    flag = true;
+                    unloaded = true;
                     ReleasePWCtrl();
                 }
-                if (flag)
+                if (unloaded)
                 {
                     ((clsPWPO)((App)Application.Current).PWApp.PWPO).RemoveWindow(this);
                 }
@@ -727,11 +727,11 @@ public partial class ctrlEmbeddedWPFControlContainer :
             }
             if (m_UnloadEvent != null)
             {
-                m_UnloadEvent(this, new QuaneVelEventActionBaseArgs(actionParameterResult.InvokeId, flag, done));
+                m_UnloadEvent(this, new QuaneVelEventActionBaseArgs(actionParameterResult.InvokeId, unloaded, done));
             }
             if (done == null)
             {
-                asyncResult.SetAsCompleted(flag, completedsynchronously: false);
+                asyncResult.SetAsCompleted(unloaded, completedsynchronously: false);
             }
             else
             {
@@ -744,9 +744,9 @@ public partial class ctrlEmbeddedWPFControlContainer :
             }
             PWDebug.TraceOut();
         }
-        catch (Exception ex2)
+        catch (Exception ex)
         {
-            PWDebug.ShowException(ex2);
+            PWDebug.ShowException(ex);
         }
     }
 
@@ -788,14 +788,14 @@ public partial class ctrlEmbeddedWPFControlContainer :
     IAsyncResult IQuaneVelWindow1.BeginUnload(string invokeid, bool verbose, AsyncCallback callback, object state)
     {
         IAsyncResult asyncResult = null;
-        bool flag = false;
+        bool tracked = false;
         lock (m_LockObject)
         {
             if (m_Result == null)
             {
                 m_Result = new AsyncResult<bool>(callback, state);
                 m_CancelUnload = false;
-                flag = true;
+                tracked = true;
                 asyncResult = m_Result;
             }
             else
@@ -803,16 +803,16 @@ public partial class ctrlEmbeddedWPFControlContainer :
                 asyncResult = new AsyncResult<bool>(callback, state);
             }
         }
-        IQuaneVelGUIThreadInvoker gUIThreadInvoker = ((App)Application.Current).PWApp.PWPO.GUIThreadInvoker;
-        if (flag)
+        IQuaneVelGUIThreadInvoker invoker = ((App)Application.Current).PWApp.PWPO.GUIThreadInvoker;
+        if (tracked)
         {
             // A verbose unload runs through the GUI thread invoker; a non-verbose one passes no
             // invoker.
-            AsyncResultFactory.StartAction(new ActionParameterResult1<bool>(asyncResult, invokeid, verbose), ActionUnload, verbose ? gUIThreadInvoker : null);
+            AsyncResultFactory.StartAction(new ActionParameterResult1<bool>(asyncResult, invokeid, verbose), ActionUnload, verbose ? invoker : null);
         }
         else
         {
-            AsyncResultFactory.StartAction(new ActionParameterResult1<bool>(asyncResult, invokeid, verbose), ActionUnloadAlreadyStarted, gUIThreadInvoker);
+            AsyncResultFactory.StartAction(new ActionParameterResult1<bool>(asyncResult, invokeid, verbose), ActionUnloadAlreadyStarted, invoker);
         }
         return asyncResult;
     }
@@ -823,16 +823,16 @@ public partial class ctrlEmbeddedWPFControlContainer :
     /// </summary>
     bool IQuaneVelWindow1.CancelUnload(IAsyncResult result)
     {
-        bool result2 = false;
+        bool ret = false;
         lock (m_LockObject)
         {
             if (m_Result == result)
             {
                 m_CancelUnload = true;
-                result2 = true;
+                ret = true;
             }
         }
-        return result2;
+        return ret;
     }
 
     bool IQuaneVelWindow.EndUnload(IAsyncResult asyncResult)
@@ -856,10 +856,10 @@ public partial class ctrlEmbeddedWPFControlContainer :
         Exception ex = null;
         try
         {
-            IQuaneVelControl iQuaneVelControl = ((IQuaneVelProjectNodeInt)m_Source).EndGetWindowControl(result);
-            if (iQuaneVelControl != null)
+            IQuaneVelControl pwctrl = ((IQuaneVelProjectNodeInt)m_Source).EndGetWindowControl(result);
+            if (pwctrl != null)
             {
-                LoadPWControl(iQuaneVelControl);
+                LoadPWControl(pwctrl);
             }
             else
             {
@@ -905,17 +905,17 @@ public partial class ctrlEmbeddedWPFControlContainer :
             }
             if (ex != null)
             {
-                string text = "";
+                string message = "";
                 if (ex is QuaneVelExceptionUserCancel)
                 {
-                    text = "Userinteface initialization was canceled by user.";
+                    message = "Userinteface initialization was canceled by user.";
                 }
                 else
                 {
-                    text = ex.Message;
+                    message = ex.Message;
                 }
                 // Replace works on the label's current text, so only the first error fills %s1.
-                lblLoadError.Content = lblLoadError.Content.ToString().Replace("%s1", text);
+                lblLoadError.Content = lblLoadError.Content.ToString().Replace("%s1", message);
                 lblLoadError.Visibility = Visibility.Visible;
             }
         }

@@ -61,13 +61,13 @@ namespace QuaneVel.Controls
                 DataGridRow row = PWUtil.WPF.Classes.GridControl.DataGridUtil.GetSelectedRow(grid, e);
                 if (row != null)
                 {
-                    clsLogListItem args = row.DataContext as clsLogListItem;
-                    if (args != null)
+                    clsLogListItem item = row.DataContext as clsLogListItem;
+                    if (item != null)
                     {
                         // SelectedItem must be set before the command runs, because the command
                         // works on the selected item.
                         clsVMErrorLogUI vm = (clsVMErrorLogUI)ViewModel;
-                        vm.SelectedItem = args;
+                        vm.SelectedItem = item;
                         vm.CommandShowDetails.Execute(null);
                     }
                 }

@@ -113,7 +113,7 @@ namespace QuaneVel.Controls
                     }
                     if (valid)
                     {
-                        bool ischecked = Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift);
+                        bool isshiftchecked = Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift);
                         bool iscontrolchecked = Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl);
                         // First and last checked rows before this move, or -1 if none were
                         // recorded. They are only recorded while no fresh click or Ctrl release
@@ -139,7 +139,7 @@ namespace QuaneVel.Controls
                                         selectionend = i;
                                     }
                                     //only remove selection if no shift pressed or range is different
-                                    if (!ischecked || m_IsShiftActionStart)
+                                    if (!isshiftchecked || m_IsShiftActionStart)
                                     {
                                         check.IsChecked = false;
                                     }
@@ -148,7 +148,7 @@ namespace QuaneVel.Controls
                         }
                         // Shift always checks the row being left, so the range includes the start
                         // row.
-                        if (ischecked)
+                        if (isshiftchecked)
                         {
                             node.IsChecked = true;
                         }
@@ -157,7 +157,7 @@ namespace QuaneVel.Controls
                             // If the range already extends below us, moving down shrinks it, so
                             // the row being left is unchecked. For example, with rows 2..5 checked
                             // and the cursor on 2, Shift+Down unchecks 2.
-                            if (ischecked && selectionend >= 0 && selectionend > oldindex)
+                            if (isshiftchecked && selectionend >= 0 && selectionend > oldindex)
                             {
                                 node.IsChecked = false;
                             }
@@ -168,7 +168,7 @@ namespace QuaneVel.Controls
                             for (; (increment > 0) && (oldindex < ViewModel.ProjectView.NodeList.Count); increment--, oldindex++)
                             {
                                 node = ViewModel.ProjectView.NodeList[oldindex];
-                                if (ischecked)
+                                if (isshiftchecked)
                                 {
                                     if (node.IsChecked)
                                     {
@@ -200,7 +200,7 @@ namespace QuaneVel.Controls
                         {
                             // Mirror of the downward case: the range reaches above us, so moving
                             // up shrinks it.
-                            if (ischecked && selectionstart >= 0 && selectionstart < oldindex)
+                            if (isshiftchecked && selectionstart >= 0 && selectionstart < oldindex)
                             {
                                 node.IsChecked = false;
                             }
@@ -208,7 +208,7 @@ namespace QuaneVel.Controls
                             for (; (increment < 0) && (oldindex >= 0); increment++, oldindex--)
                             {
                                 node = ViewModel.ProjectView.NodeList[oldindex];
-                                if (ischecked)
+                                if (isshiftchecked)
                                 {
                                     if (node.IsChecked)
                                     {
@@ -504,9 +504,9 @@ namespace QuaneVel.Controls
                                 }
                                 else
                                 {
-                                    bool ischecked = Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift);
+                                    bool isshiftchecked = Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift);
                                     bool iscontrolchecked = Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl);
-                                    if (ischecked)
+                                    if (isshiftchecked)
                                     {
                                         // The anchor is the previous Shift+click row if one
                                         // exists, otherwise the currently selected row.

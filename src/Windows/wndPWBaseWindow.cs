@@ -179,7 +179,7 @@ namespace QuaneVel.Windows
         bool successful = false;
 
         ActionParameterResult1<string> actionparresult = state as ActionParameterResult1<string>;
-        AsyncResult<bool> actionarownstate = actionparresult.AsyncResult as AsyncResult<bool>;
+        AsyncResult<bool> asyncresult = actionparresult.AsyncResult as AsyncResult<bool>;
         Exception exception = null;
 
         try
@@ -201,11 +201,11 @@ namespace QuaneVel.Windows
         // with both.
         if (exception == null)
         {
-          actionarownstate.SetAsCompleted(successful, false);
+          asyncresult.SetAsCompleted(successful, false);
         }
         else
         {
-          actionarownstate.SetAsCompleted(exception, false);
+          asyncresult.SetAsCompleted(exception, false);
         }
 
         PWDebug.TraceOut(null);
@@ -261,7 +261,7 @@ namespace QuaneVel.Windows
         bool successful = false;
 
         ActionParameter actionpar = state as ActionParameter;
-        AsyncResult<bool> actionarownstate = actionpar.AsyncResult as AsyncResult<bool>;
+        AsyncResult<bool> asyncresult = actionpar.AsyncResult as AsyncResult<bool>;
         Exception exception = null;
 
         try
@@ -281,11 +281,11 @@ namespace QuaneVel.Windows
 
         if (exception == null)
         {
-          actionarownstate.SetAsCompleted(successful, false);
+          asyncresult.SetAsCompleted(successful, false);
         }
         else
         {
-          actionarownstate.SetAsCompleted(exception, false);
+          asyncresult.SetAsCompleted(exception, false);
         }
 
         PWDebug.TraceOut(null);
@@ -351,7 +351,7 @@ namespace QuaneVel.Windows
         bool successful = false;
         
         ActionParameter actionpar = state as ActionParameter;
-        AsyncResult<bool> actionarownstate = actionpar.AsyncResult as AsyncResult<bool>;
+        AsyncResult<bool> asyncresult = actionpar.AsyncResult as AsyncResult<bool>;
         Exception exception = null;
 
         try
@@ -387,11 +387,11 @@ namespace QuaneVel.Windows
 
         if (exception == null)
         {
-          actionarownstate.SetAsCompleted(successful, false);
+          asyncresult.SetAsCompleted(successful, false);
         }
         else
         {
-          actionarownstate.SetAsCompleted(exception, false);
+          asyncresult.SetAsCompleted(exception, false);
         }
 
         PWDebug.TraceOut(null);

@@ -170,7 +170,7 @@ namespace QuaneVel.Windows
         bool successful = false;
 
         ActionParameterResult2<float, string> actionparresult = state as ActionParameterResult2<float, string>;
-        AsyncResult<bool> actionarownstate = actionparresult.AsyncResult as AsyncResult<bool>;
+        AsyncResult<bool> asyncresult = actionparresult.AsyncResult as AsyncResult<bool>;
         Exception exception = null;
 
         try
@@ -199,11 +199,11 @@ namespace QuaneVel.Windows
 
         if (exception == null)
         {
-          actionarownstate.SetAsCompleted(successful, false);
+          asyncresult.SetAsCompleted(successful, false);
         }
         else
         {
-          actionarownstate.SetAsCompleted(exception, false);
+          asyncresult.SetAsCompleted(exception, false);
         }
 
         PWDebug.TraceOut(null);
@@ -269,10 +269,10 @@ namespace QuaneVel.Windows
 
     private void Timer_Tick(object sender, EventArgs e)
     {
-      DispatcherTimer dt = sender as DispatcherTimer;
-      if (dt != null)
+      DispatcherTimer timer = sender as DispatcherTimer;
+      if (timer != null)
       {
-        dt.Stop();
+        timer.Stop();
 
         if (m_WindowloadedCallback != null)
         {
