@@ -377,7 +377,7 @@ namespace QuaneVelNetWPF
                 }
                 else
                 {
-                    result = MainLanguage.GetString("Text", itemtext.ToString(), ((Enum)itemtext).GetDescription());
+                    result = MainLanguage.GetString("Text", itemtext.ToString(), itemtext.GetDescription());
                     m_ItemTextList.Add(itemtext, result);
                 }
             }
@@ -568,8 +568,7 @@ namespace QuaneVelNetWPF
         /// </summary>
         public void CloseUI(clsVMBaseUI viewmodel)
         {
-            var hashkey = viewmodel.Hashkey;
-            CloseUI(hashkey);
+            CloseUI(viewmodel.Hashkey);
         }
 
         /// <summary>
@@ -608,7 +607,7 @@ namespace QuaneVelNetWPF
                     {
                         if (item is clsVMQuaneVelUI ui)
                         {
-                            add = ((clsVMQuaneVelUI)item).Source == projnod;
+                            add = ui.Source == projnod;
                         }
                     }
                 }
@@ -753,9 +752,9 @@ namespace QuaneVelNetWPF
             if (dict[name + "Brush"] is SolidColorBrush)
             {
                 var prvBrush = dict[name + "Brush"] as SolidColorBrush;
-                SolidColorBrush branch = new SolidColorBrush((Color)dict[name + "Color"]);
-                branch.Opacity = prvBrush.Opacity;
-                dict[name + "Brush"] = branch;
+                SolidColorBrush brush = new SolidColorBrush((Color)dict[name + "Color"]);
+                brush.Opacity = prvBrush.Opacity;
+                dict[name + "Brush"] = brush;
             }
         }
 
@@ -1227,8 +1226,8 @@ namespace QuaneVelNetWPF
                 return;
             }
 
-            var mainWindows = (wpfMain)MainWindow;
-            mainWindows.ViewModel.SetProgress(src, progressvalue);
+            var mainWnd = (wpfMain)MainWindow;
+            mainWnd.ViewModel.SetProgress(src, progressvalue);
         }
 
         bool IQuaneVelFrameConnector.ShowDialog(IQuaneVelWindow pwwnd)
@@ -1243,8 +1242,7 @@ namespace QuaneVelNetWPF
                 var wnd = (Window) pwwnd;
                 wnd.Owner = MainWindow;
                 bool? res = wnd.ShowDialog();
-                bool sc = true;
-                if (res == sc)
+                if (res == true)
                 {
                     result = true;
                 }
@@ -1265,8 +1263,8 @@ namespace QuaneVelNetWPF
         {
             // The enum values are cast directly in both directions, so QuaneVelEnumWindowState
             // must keep the same numeric values as WindowState.
-            get => (QuaneVelEnumWindowState)((Window) m_MainWnd).WindowState;
-            set => ((Window) m_MainWnd).WindowState = (WindowState)value;
+            get => (QuaneVelEnumWindowState)m_MainWnd.WindowState;
+            set => m_MainWnd.WindowState = (WindowState)value;
         }
         void IQuaneVelFrameConnector.Shutdown()
         {
@@ -1294,13 +1292,13 @@ namespace QuaneVelNetWPF
                     new FrameworkPropertyMetadata(
                         XmlLanguage.GetLanguage(CultureInfo.CurrentCulture.IetfLanguageTag)));
                 ApplicationThemeHelper.UpdateApplicationThemeName();
-                foreach (var source in Application.Current.Resources.MergedDictionaries)
+                foreach (var dict in Application.Current.Resources.MergedDictionaries)
                 {
-                    if (source.Source.OriginalString.EndsWith(@"Dictionary\QuaneVelDictionary.xaml"))
+                    if (dict.Source.OriginalString.EndsWith(@"Dictionary\QuaneVelDictionary.xaml"))
                     {
                         // The "folder#family" form makes WPF load the family from font files in
                         // the application's Fonts folder.
-                        source["PWFontFamily"] =
+                        dict["PWFontFamily"] =
                             new FontFamily(Path.Combine(GlobalConsts.GetApplicationPath(), "Fonts", "#Fedra Sans Pro Book"));
                         break;
                     }
@@ -1397,7 +1395,7 @@ namespace QuaneVelNetWPF
             PWApp.ProgramParameterLanguage.Changed += ProgramParameterLanguage_Changed;
             PWApp.PWBO.Project.NameChangeEvent += Project_NameChangeEvent;
             m_RecentFileList = clsFileDescription.FactoryReadFileList(PWApp, CPREVFILES, CMAXFILECOUNT, false);
-            var inst_id = "";
+            var addinid = "";
             IQuaneVelAddinKernel application = null;
             QuaneVelEnumUserinterfaceType uitype = default(QuaneVelEnumUserinterfaceType);
             var uitypeinfo = "";
@@ -1441,12 +1439,12 @@ namespace QuaneVelNetWPF
             cmdentry = cmdline.GetCmdLineEntry("ADDIN");
             if (cmdentry != null)
             {
-                inst_id = cmdentry.Value;
+                addinid = cmdentry.Value;
                 // The addin Id must equal the argument exactly. If none matches, an error is shown
                 // and no addin UI is started.
                 foreach (IQuaneVelAddinKernel addin in PWApp.PWPO.AddinCollection)
                 {
-                    if (addin.Id == inst_id)
+                    if (addin.Id == addinid)
                     {
                         application = addin;
                         break;

@@ -78,37 +78,37 @@ namespace QuaneVel.Classes.Data
         {
             get
             {
-                string function_return = "";
+                string result = "";
 
                 // Required protocols come first, then supported ones after " - ", e.g. "HART -
                 // Profibus; HART" or just "Profibus; HART" when none are required.
                 foreach (var item in this.CatalogueNode.RequiredProtocols)
                 {
-                    if (function_return != "")
+                    if (result != "")
                     {
-                        function_return += "; ";
+                        result += "; ";
                     }
-                    function_return += item.Name;
+                    result += item.Name;
                 }
                 if ((this.CatalogueNode.SupportedProtocols.Count > 0))
                 {
-                    if (function_return != "")
+                    if (result != "")
                     {
-                        function_return += " - ";
+                        result += " - ";
                     }
-                    string temp = "";
+                    string supported = "";
                     foreach (var item in this.CatalogueNode.SupportedProtocols)
                     {
-                        if (temp != "")
+                        if (supported != "")
                         {
-                            temp += "; ";
+                            supported += "; ";
                         }
-                        temp += item.Name;
+                        supported += item.Name;
                     }
-                    function_return += temp;
+                    result += supported;
                 }
 
-                return function_return;
+                return result;
             }
         }
         public string Vendor
@@ -166,26 +166,26 @@ namespace QuaneVel.Classes.Data
         {
             get
             {
-                string function_return = "";
-                QuaneVelNetWPF.App PAC = (System.Windows.Application.Current as QuaneVelNetWPF.App);
+                string result = "";
+                QuaneVelNetWPF.App app = (System.Windows.Application.Current as QuaneVelNetWPF.App);
                 // Supports and requires protocols: gateway; supports only: communication driver;
                 // supports none: device driver.
                 if ((CatalogueNode.SupportedProtocols.Count > 0))
                 {
                     if ((CatalogueNode.RequiredProtocols.Count > 0))
                     {
-                        function_return = PAC.GetString(QuaneVelNetWPF.enumItemText.DtmTypeGateway);
+                        result = app.GetString(QuaneVelNetWPF.enumItemText.DtmTypeGateway);
                     }
                     else
                     {
-                        function_return = PAC.GetString(QuaneVelNetWPF.enumItemText.DtmTypeCommunication);
+                        result = app.GetString(QuaneVelNetWPF.enumItemText.DtmTypeCommunication);
                     }
                 }
                 else
                 {
-                    function_return = PAC.GetString(QuaneVelNetWPF.enumItemText.DtmTypeDevice);
+                    result = app.GetString(QuaneVelNetWPF.enumItemText.DtmTypeDevice);
                 }
-                return function_return;
+                return result;
             }
         }
         #endregion "Cols"
@@ -210,7 +210,7 @@ namespace QuaneVel.Classes.Data
         /// </summary>
         public bool MatchSearchText(enumCatalogueNodeColumn? column, string searchtext)
         {
-            bool function_return = false;
+            bool result = false;
             if ((column == null || column == enumCatalogueNodeColumn.colDevice))
             {
                 if ((Caption.IndexOf(searchtext, StringComparison.OrdinalIgnoreCase) >= 0))
@@ -258,11 +258,11 @@ namespace QuaneVel.Classes.Data
             {
                 if ((Protocol.IndexOf(searchtext, StringComparison.OrdinalIgnoreCase) >= 0))
                 {
-                    function_return = true;
+                    result = true;
                 }
             }
 
-            return function_return;
+            return result;
         }
         /// <summary>
         /// Protocol matches if any required or supported protocol name is in the list; other listed
@@ -342,10 +342,10 @@ namespace QuaneVel.Classes.Data
 
                 // The asynchronous call is completed synchronously here, blocking until the driver
                 // node has stored the flag.
-                var rs = CatalogueNode.BeginSetVisible(PWUtil5.clsGuid.GetGuid(false), IsChecked, null, null);
-                if ((rs != null))
+                var ar = CatalogueNode.BeginSetVisible(PWUtil5.clsGuid.GetGuid(false), IsChecked, null, null);
+                if ((ar != null))
                 {
-                    CatalogueNode.EndSetVisible(rs);
+                    CatalogueNode.EndSetVisible(ar);
                 }
             }
 
