@@ -101,10 +101,10 @@ namespace QuaneVel.Classes.General
                     // the new Caption.
                     m_Title = param.Result1;
                     bret = true;
-                    var signalprogress = SetCaptionEvent;
-                    if (signalprogress != null)
+                    var signalcaption = SetCaptionEvent;
+                    if (signalcaption != null)
                     {
-                        signalprogress(this, new QuaneVelEventActionBaseArgs(param.InvokeId, bret, error));
+                        signalcaption(this, new QuaneVelEventActionBaseArgs(param.InvokeId, bret, error));
                     }
                 }
                 catch (Exception ex)
@@ -160,7 +160,7 @@ namespace QuaneVel.Classes.General
                 // unchecked.
                 ActionParameterResult2<float, string> param = (ActionParameterResult2<float, string>)state;
                 var ar = param.AsyncResult as AsyncResultNoResult;
-                Exception derror = null;
+                Exception error = null;
                 try
                 {
                     m_ProgressValue = param.Result1;
@@ -176,9 +176,9 @@ namespace QuaneVel.Classes.General
                 }
                 catch (Exception ex)
                 {
-                    derror = ex;
+                    error = ex;
                 }
-                ar.SetAsCompleted(derror, false);
+                ar.SetAsCompleted(error, false);
                 PWDebug.TraceOut();
             }
             catch (Exception ex)
@@ -240,10 +240,10 @@ namespace QuaneVel.Classes.General
                 {
                     signalshow(this, sargs);
                 }
-                var signalvisible = LoadedEvent;
-                if (signalvisible != null)
+                var signalloaded = LoadedEvent;
+                if (signalloaded != null)
                 {
-                    signalvisible(this, sargs);
+                    signalloaded(this, sargs);
                 }
                 // --- signal outer world
                 if (error != null)

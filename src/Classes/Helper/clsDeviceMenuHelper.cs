@@ -71,7 +71,7 @@ namespace QuaneVel.Classes.Helper
         private static int AddAddinDeviceMenu(clsQuaneVelApplication pwapp, ItemCollection menuitems, IQuaneVelProjectNode node, QuaneVelEnumMenuTyp typ, bool addseparator)
         {
             int ret = 0;
-            bool isfirst = false;
+            bool separatoradded = false;
 
             foreach (clsAddinWrapper addin in pwapp.AddinWrapperList)
             {
@@ -90,9 +90,9 @@ namespace QuaneVel.Classes.Helper
 
                         if (action.EnabledFlag == true)
                         {
-                            if (addseparator && (isfirst == false))
+                            if (addseparator && (separatoradded == false))
                             {
-                                isfirst = true;
+                                separatoradded = true;
                                 menuitems.Add(new Separator());
                                 ret++;
                             }
@@ -190,7 +190,7 @@ namespace QuaneVel.Classes.Helper
             clsQuaneVelApplication pwapp = projectview.PWApp;
             Tuple<clsQuaneVelApplication, IQuaneVelProjectNode, clsVMProjectView> tag = new Tuple<clsQuaneVelApplication, IQuaneVelProjectNode, clsVMProjectView>(pwapp, node, projectview);
             clsAction action = null;
-            bool can_connect;
+            bool is_possible;
             bool is_root = true;
             bool is_connected;
             bool is_any_connected = true;
@@ -199,7 +199,7 @@ namespace QuaneVel.Classes.Helper
             bool is_project_node = false;
             bool is_diagnosis_active = false;
             int count = 0;
-            int count2 = 0;
+            int subcount = 0;
             App wpf_app = (App)System.Windows.Application.Current;
 
             is_diagnosis_active = pwapp.PWBO.Diagnosis.Active;
@@ -235,21 +235,21 @@ namespace QuaneVel.Classes.Helper
                 {
                     // A child can be added only below a device that offers at least one protocol
                     // to connect through.
-                    can_connect = node_catalog.SupportedProtocols.Count > 0;
+                    is_possible = node_catalog.SupportedProtocols.Count > 0;
                 }
                 else
                 {
-                    can_connect = false;
+                    is_possible = false;
                 }
             }
             else
             {
                 // At the root, adding a device is always possible, since top-level devices need no
                 // parent protocol.
-                can_connect = true;
+                is_possible = true;
             }
             action = new clsAction(wpf_app.GetString(enumItemText.DeviceMenuAdd), Action_Add);
-            action.EnabledFlag = can_connect && pwapp.UserRoleFlag(QuaneVelEnumUserRole.UserRoleService);
+            action.EnabledFlag = is_possible && pwapp.UserRoleFlag(QuaneVelEnumUserRole.UserRoleService);
             action.Tag = tag;
             if (action.EnabledFlag == true)
             {
@@ -263,21 +263,21 @@ namespace QuaneVel.Classes.Helper
                 action = new clsAction(wpf_app.GetString(enumItemText.DeviceMenuDeleteAll), Action_DeleteAllNodes);
                 // Delete-all at the root follows is_any_connected, i.e. the project has nodes and
                 // no diagnosis runs.
-                can_connect = is_any_connected;
+                is_possible = is_any_connected;
             }
             else
             {
                 action = new clsAction(wpf_app.GetString(enumItemText.DeviceMenuDelete), Action_DeleteProjectNode);
                 if (node_catalog != null)
                 {
-                    can_connect = node_catalog.UseCaseSupported(QuaneVelEnumDeviceUseCase.Delete);
+                    is_possible = node_catalog.UseCaseSupported(QuaneVelEnumDeviceUseCase.Delete);
                 }
                 else
                 {
-                    can_connect = false;
+                    is_possible = false;
                 }
             }
-            action.EnabledFlag = can_connect && pwapp.UserRoleFlag(QuaneVelEnumUserRole.UserRoleService);
+            action.EnabledFlag = is_possible && pwapp.UserRoleFlag(QuaneVelEnumUserRole.UserRoleService);
             action.Tag = tag;
             if (action.EnabledFlag == true)
             {
@@ -305,16 +305,16 @@ namespace QuaneVel.Classes.Helper
             {
                 if (node_catalog != null)
                 {
-                    can_connect = node_catalog.UseCaseSupported(QuaneVelEnumDeviceUseCase.ExchangeNode);
+                    is_possible = node_catalog.UseCaseSupported(QuaneVelEnumDeviceUseCase.ExchangeNode);
                 }
                 else
                 {
-                    can_connect = false;
+                    is_possible = false;
                 }
                 // Exchange is allowed only for a leaf node or for a node whose children are all
                 // modules without children of their own. The type of the first child decides the
                 // kind: if it is not a Module, any children block the exchange.
-                if (can_connect)
+                if (is_possible)
                 {
                     if (node.Children.Count > 0)
                     {
@@ -326,14 +326,14 @@ namespace QuaneVel.Classes.Helper
                             {
                                 if (module.Children.Count > 0)
                                 {
-                                    can_connect = false;
+                                    is_possible = false;
                                     break;
                                 }
                             }
                         }
                         else
                         {
-                            can_connect = false;
+                            is_possible = false;
                         }
                     }
                 }
@@ -342,7 +342,7 @@ namespace QuaneVel.Classes.Helper
                 action = new clsAction(wpf_app.GetString(enumItemText.DeviceMenuExchange), Action_Exchange);
                 // Exchange is additionally blocked while a diagnosis runs, unlike rename, copy or
                 // paste.
-                action.EnabledFlag = can_connect && pwapp.UserRoleFlag(QuaneVelEnumUserRole.UserRoleService) && !is_diagnosis_active;
+                action.EnabledFlag = is_possible && pwapp.UserRoleFlag(QuaneVelEnumUserRole.UserRoleService) && !is_diagnosis_active;
                 action.Tag = tag;
                 if (action.EnabledFlag == true)
                 {
@@ -402,11 +402,11 @@ namespace QuaneVel.Classes.Helper
                     // Under a node, paste is offered when at least one protocol the target
                     // supports matches, by Id, a protocol the clipboard device requires. Both
                     // loops stop at the first match.
-                    foreach (QuaneVelProtocol protocol1 in node_catalog.SupportedProtocols)
+                    foreach (QuaneVelProtocol supportedprotocol in node_catalog.SupportedProtocols)
                     {
-                        foreach (QuaneVelProtocol protocol2 in clip_node_catalog.RequiredProtocols)
+                        foreach (QuaneVelProtocol requiredprotocol in clip_node_catalog.RequiredProtocols)
                         {
-                            if (protocol1.Id == protocol2.Id)
+                            if (supportedprotocol.Id == requiredprotocol.Id)
                             {
                                 do_action = true;
                                 break;
@@ -444,25 +444,25 @@ namespace QuaneVel.Classes.Helper
             {
                 if (node_catalog != null)
                 {
-                    can_connect = node_catalog.UseCaseSupported(QuaneVelEnumDeviceUseCase.OpenOnline);
+                    is_possible = node_catalog.UseCaseSupported(QuaneVelEnumDeviceUseCase.OpenOnline);
                 }
                 else
                 {
-                    can_connect = false;
+                    is_possible = false;
                 }
 
                 action = new clsAction(wpf_app.GetString(enumItemText.DeviceMenuConnect), Action_ConnectProjectNode);
             }
             else
             {
-                can_connect = true;
+                is_possible = true;
                 action = new clsAction(wpf_app.GetString(enumItemText.DeviceMenuConnect), Action_ConnectProjectNode);
             }
 
             // Connect needs the target offline, at least one node in the project and the use case
-            // supported. At the root, can_connect is forced true, so the node count alone decides,
+            // supported. At the root, is_possible is forced true, so the node count alone decides,
             // e.g. an empty project shows no Connect entry.
-            action.EnabledFlag = (is_connected == false) && is_any_connected_possible && can_connect;
+            action.EnabledFlag = (is_connected == false) && is_any_connected_possible && is_possible;
             action.Tag = tag;
             if (action.EnabledFlag == true)
             {
@@ -472,10 +472,10 @@ namespace QuaneVel.Classes.Helper
 
             // Disconnect
             action = new clsAction(wpf_app.GetString(enumItemText.DeviceMenuDisconnect), Action_DisconnectProjectNode);
-            // Disconnect reuses can_connect from the Connect step, so a node without the
+            // Disconnect reuses is_possible from the Connect step, so a node without the
             // OpenOnline use case never offers Disconnect either. At the root, a running diagnosis
             // hides Disconnect through is_any_connected.
-            action.EnabledFlag = (is_connected == true) && is_any_connected && can_connect;
+            action.EnabledFlag = (is_connected == true) && is_any_connected && is_possible;
             action.Tag = tag;
             if (action.EnabledFlag == true)
             {
@@ -495,21 +495,21 @@ namespace QuaneVel.Classes.Helper
                 action = new clsAction(wpf_app.GetString(enumItemText.DeviceMenuReadDevice), Action_UploadProjectNode);
                 if (node_catalog != null)
                 {
-                    can_connect = node_catalog.UseCaseSupported(QuaneVelEnumDeviceUseCase.LoadtoProject);
+                    is_possible = node_catalog.UseCaseSupported(QuaneVelEnumDeviceUseCase.LoadtoProject);
                 }
                 else
                 {
-                    can_connect = false;
+                    is_possible = false;
                 }
             }
             else
             {
                 action = new clsAction(wpf_app.GetString(enumItemText.DeviceMenuReadAllDevice), Action_UploadProjectNode);
-                can_connect = is_any_connected;
+                is_possible = is_any_connected;
             }
             // Reading needs only the normal user role, whereas writing below needs the maintain
             // role and structural edits the service role.
-            action.EnabledFlag = can_connect && pwapp.UserRoleFlag(QuaneVelEnumUserRole.UserRoleNormal);
+            action.EnabledFlag = is_possible && pwapp.UserRoleFlag(QuaneVelEnumUserRole.UserRoleNormal);
             action.Tag = tag;
             if (action.EnabledFlag == true)
             {
@@ -523,19 +523,19 @@ namespace QuaneVel.Classes.Helper
                 action = new clsAction(wpf_app.GetString(enumItemText.DeviceMenuWriteDevice), Action_DownloadProjectNode);
                 if (node_catalog != null)
                 {
-                    can_connect = node_catalog.UseCaseSupported(QuaneVelEnumDeviceUseCase.WriteToDevice);
+                    is_possible = node_catalog.UseCaseSupported(QuaneVelEnumDeviceUseCase.WriteToDevice);
                 }
                 else
                 {
-                    can_connect = false;
+                    is_possible = false;
                 }
             }
             else
             {
                 action = new clsAction(wpf_app.GetString(enumItemText.DeviceMenuWriteAllDevice), Action_DownloadProjectNode);
-                can_connect = is_any_connected;
+                is_possible = is_any_connected;
             }
-            action.EnabledFlag = can_connect && pwapp.UserRoleFlag(QuaneVelEnumUserRole.UserRoleMaintain);
+            action.EnabledFlag = is_possible && pwapp.UserRoleFlag(QuaneVelEnumUserRole.UserRoleMaintain);
             action.Tag = tag;
             if (action.EnabledFlag == true)
             {
@@ -573,10 +573,10 @@ namespace QuaneVel.Classes.Helper
 
                 MenuItem submenue = new MenuItem();
                 submenue.Header = wpf_app.GetString(enumItemText.DeviceMenuAdditionalFunc);
-                count2 = AddPWMenue(pwapp, node, QuaneVelEnumMenuTyp.EditAdditionalFunction, submenue.Items, Action_DeviceMenu);
+                subcount = AddPWMenue(pwapp, node, QuaneVelEnumMenuTyp.EditAdditionalFunction, submenue.Items, Action_DeviceMenu);
                 // The addin separator inside the submenu appears only when device-defined
                 // functions were added first.
-                count2 += AddAddinDeviceMenu(pwapp, submenue.Items, node, QuaneVelEnumMenuTyp.EditAdditionalFunction, count2 > 0);
+                subcount += AddAddinDeviceMenu(pwapp, submenue.Items, node, QuaneVelEnumMenuTyp.EditAdditionalFunction, subcount > 0);
                 // Addin EditDevice entries come after the submenu is built but are placed in the
                 // main menu, after the EditDeviceAddin entries.
                 count += AddAddinDeviceMenu(pwapp, ret.Items, node, QuaneVelEnumMenuTyp.EditDevice, count > 0);
@@ -648,7 +648,7 @@ namespace QuaneVel.Classes.Helper
                     else if (mnueprinter.Count >= 1)
                     {
                         submenue.IsEnabled = true;
-                        count2 = AddPWMenue(pwapp, node, QuaneVelEnumMenuTyp.Print, submenue.Items, Action_DevicePrintMenu);
+                        subcount = AddPWMenue(pwapp, node, QuaneVelEnumMenuTyp.Print, submenue.Items, Action_DevicePrintMenu);
                     }
                 }
 
@@ -656,7 +656,7 @@ namespace QuaneVel.Classes.Helper
                 // submenu stays disabled and so is not shown.
                 if (has_print_addin)
                 {
-                    count2 += AddAddinDeviceMenu(pwapp, submenue.Items, node, QuaneVelEnumMenuTyp.Print, count2 > 0);
+                    subcount += AddAddinDeviceMenu(pwapp, submenue.Items, node, QuaneVelEnumMenuTyp.Print, subcount > 0);
                 }
 
                 if (submenue.IsEnabled)
@@ -835,9 +835,9 @@ namespace QuaneVel.Classes.Helper
                     {
                         clsAction action = new clsAction(pwitem.Caption, cbfunc) { EnabledFlag = pwitem.Enabled, CheckedFlag = pwitem.Checked, Tag = new Tuple<clsQuaneVelApplication, IQuaneVelProjectNode, QuaneVelMenuItem>(pwapp, node, pwitem) };
 
-                        MenuItem menuitem2 = action.GetMenuItem(true);
+                        MenuItem newitem = action.GetMenuItem(true);
 
-                        parentitems.Add(menuitem2);
+                        parentitems.Add(newitem);
                         ret++;
                         count++;
 
@@ -845,7 +845,7 @@ namespace QuaneVel.Classes.Helper
                         {
                             // The nested count is discarded; only this level is reported to the
                             // caller.
-                            AddMenues(pwapp, node, menuitem2.Items, menuitem.Items, cbfunc);
+                            AddMenues(pwapp, node, newitem.Items, menuitem.Items, cbfunc);
                         }
                     }
                 }

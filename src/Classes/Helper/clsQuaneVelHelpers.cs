@@ -24,12 +24,12 @@ namespace QuaneVel.Classes.Helper
         /// </summary>
         public static void ShowErrorMessage(IQuaneVelDescriptor desc, string text, Exception ex = null)
         {
-            string s = text;
+            string message = text;
             if (ex != null)
             {
-                s += $"\n\nError: {ex.Message}";
+                message += $"\n\nError: {ex.Message}";
             }
-            System.Windows.MessageBox.Show(s, "QuaneVel", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
+            System.Windows.MessageBox.Show(message, "QuaneVel", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Asterisk);
         }
         /// <summary>
         /// Returns the created window, or null with exception set; a null async result also yields
