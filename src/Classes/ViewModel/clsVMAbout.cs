@@ -41,10 +41,10 @@ namespace QuaneVel.Classes.ViewModel
             CompanyName = pwversion.company;
             CompanyContact = pwversion.contact;
 
-            string str1 = PWApp.PWPO.SystemInformation.Path + "\\ICONS\\ICONS.INI";
+            string iconsini = PWApp.PWPO.SystemInformation.Path + "\\ICONS\\ICONS.INI";
             // ICONS.INI maps the company name under VENDORICONS to an icon file in the ICONS
             // folder; no entry means no company icon.
-            string vendoricon = clsInifile.GetSettingIni(str1, "VENDORICONS", pwversion.company, "");
+            string vendoricon = clsInifile.GetSettingIni(iconsini, "VENDORICONS", pwversion.company, "");
             Icon companyicon = null;
             if (!string.IsNullOrEmpty(vendoricon))
             {

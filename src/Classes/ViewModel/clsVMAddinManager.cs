@@ -71,12 +71,12 @@ namespace QuaneVel.Classes.ViewModel
         #region Konstruktor
         public clsVMAddinManager()
         {
-            CommandColumnPopup = new clsCommand(CommandCommandColumnPopup_Action);
+            CommandColumnPopup = new clsCommand(CommandColumnPopup_Action);
 
-            var lg = (QuaneVelNetWPF.App)Application.Current;
+            var app = (QuaneVelNetWPF.App)Application.Current;
 
-            m_AddinInfoText = lg.MainLanguage.GetString(clsVMAddinManager.CLNGSECTION, "btAddinInfo", "About");
-            m_AddinOptionsText = lg.MainLanguage.GetString(clsVMAddinManager.CLNGSECTION, "btAddinOptions", "Options");
+            m_AddinInfoText = app.MainLanguage.GetString(clsVMAddinManager.CLNGSECTION, "btAddinInfo", "About");
+            m_AddinOptionsText = app.MainLanguage.GetString(clsVMAddinManager.CLNGSECTION, "btAddinOptions", "Options");
         }
         #endregion
 
@@ -128,7 +128,7 @@ namespace QuaneVel.Classes.ViewModel
         private SortedList<string, clsColumnFilterItem> GetFilterList(enumAddinNodeColumn columnindex)
         {
             SortedList<string, clsColumnFilterItem> list = null;
-            var lg = (QuaneVelNetWPF.App)Application.Current;
+            var app = (QuaneVelNetWPF.App)Application.Current;
             if (m_ColumnFilterItemList.ContainsKey(columnindex))
             {
                 list = m_ColumnFilterItemList[columnindex];
@@ -142,8 +142,8 @@ namespace QuaneVel.Classes.ViewModel
                         {
                             // The keys only order the entries; the compare values true and false
                             // are what MatchColumn receives.
-                            list.Add("load ad start", new clsColumnFilterItem(lg.GetString(enumItemText.AddinLoadAtStart), true));
-                            list.Add("not load at start", new clsColumnFilterItem(lg.GetString(enumItemText.AddinNotLoadAtStart), false));
+                            list.Add("load ad start", new clsColumnFilterItem(app.GetString(enumItemText.AddinLoadAtStart), true));
+                            list.Add("not load at start", new clsColumnFilterItem(app.GetString(enumItemText.AddinNotLoadAtStart), false));
                             break;
                         }
                     case enumAddinNodeColumn.ColumnState:
@@ -152,7 +152,7 @@ namespace QuaneVel.Classes.ViewModel
                             {
                                 // The caption key is "AddinLoadState" plus the state name; states
                                 // without a matching text key fall back to the not-loaded text.
-                                list.Add(state.ToString(), new clsColumnFilterItem(lg.GetString(ToolFunctions.ParseEnum<enumItemText>("AddinLoadState" + state.ToString(), enumItemText.AddinLoadStateNotLoaded)), state));
+                                list.Add(state.ToString(), new clsColumnFilterItem(app.GetString(ToolFunctions.ParseEnum<enumItemText>("AddinLoadState" + state.ToString(), enumItemText.AddinLoadStateNotLoaded)), state));
                             }
                             break;
                         }
@@ -166,13 +166,13 @@ namespace QuaneVel.Classes.ViewModel
                                 {
                                     if (!list.ContainsKey(item.Vendor))
                                     {
-                                        string str0 = item.Vendor;
-                                        if (string.IsNullOrEmpty(str0))
-                                            str0 = lg.GetString(enumItemText.EmptySearchItem);
+                                        string caption = item.Vendor;
+                                        if (string.IsNullOrEmpty(caption))
+                                            caption = app.GetString(enumItemText.EmptySearchItem);
                                         // An empty vendor shows the empty-item caption but still
                                         // matches on its own value; the ContainsKey check keeps
                                         // one entry per vendor.
-                                        list.Add(item.Vendor, new clsColumnFilterItem(str0, item.Vendor));
+                                        list.Add(item.Vendor, new clsColumnFilterItem(caption, item.Vendor));
                                     }
                                 }
                             }
@@ -231,7 +231,7 @@ namespace QuaneVel.Classes.ViewModel
                             m_ProgressOld = m_Progress;
                             // The empty action only makes the dispatcher process pending
                             // higher-priority work, such as rendering, before going on.
-                            Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { { return; } }));
+                            Application.Current.Dispatcher.Invoke(DispatcherPriority.Background, new Action(() => { }));
                         }
                     }
                 }
@@ -270,8 +270,8 @@ namespace QuaneVel.Classes.ViewModel
             m_AddinAllList = new List<clsVMAddinNodeItem>();
             m_ColumnFilterItemList.Clear();
 
-            Dictionary<string, clsAddinDesc> LogAddinCollection = clsAddinWrapper.FactoryGetAddinDescriptions();
-            foreach (KeyValuePair<string, clsAddinDesc> pair in LogAddinCollection)
+            Dictionary<string, clsAddinDesc> addindescriptions = clsAddinWrapper.FactoryGetAddinDescriptions();
+            foreach (KeyValuePair<string, clsAddinDesc> pair in addindescriptions)
             {
                 m_AddinAllList.Add(new clsVMAddinNodeItem(this, pair.Value));
             }
@@ -287,7 +287,7 @@ namespace QuaneVel.Classes.ViewModel
             Action<clsAction> action = null;
             SortedList<string, clsColumnFilterItem> filterlist = GetFilterList(columnindex);
             ContextMenu menu = new ContextMenu();
-            QuaneVelNetWPF.App lg = (QuaneVelNetWPF.App)Application.Current;
+            QuaneVelNetWPF.App app = (QuaneVelNetWPF.App)Application.Current;
 
             //reset all filters
             action = (clsAction a) =>
@@ -315,7 +315,7 @@ namespace QuaneVel.Classes.ViewModel
 
                 SearchItems();
             };
-            menu.Items.Add(new clsAction(lg.GetString(enumItemText.ColumnPopupResetFilter), action).GetMenuItem(true));
+            menu.Items.Add(new clsAction(app.GetString(enumItemText.ColumnPopupResetFilter), action).GetMenuItem(true));
 
             menu.Items.Add(new Separator());
 
@@ -328,7 +328,7 @@ namespace QuaneVel.Classes.ViewModel
                 if (col != null)
                     grid.SetSort(col, ListSortDirection.Ascending);
             };
-            menu.Items.Add(new clsAction(lg.GetString(enumItemText.ColumnPopupAscending), action).GetMenuItem(true));
+            menu.Items.Add(new clsAction(app.GetString(enumItemText.ColumnPopupAscending), action).GetMenuItem(true));
 
             // Command zum Abwärtssortieren
             action = (a) =>
@@ -337,7 +337,7 @@ namespace QuaneVel.Classes.ViewModel
                 if (col != null)
                     grid.SetSort(col, ListSortDirection.Descending);
             };
-            menu.Items.Add(new clsAction(lg.GetString(enumItemText.ColumnPopupDescending), action).GetMenuItem(true));
+            menu.Items.Add(new clsAction(app.GetString(enumItemText.ColumnPopupDescending), action).GetMenuItem(true));
 
             menu.Items.Add(new Separator());
 
@@ -383,7 +383,7 @@ namespace QuaneVel.Classes.ViewModel
                     if (m_ColumnSearchTextList.ContainsKey(columnindex))
                         searchtext = m_ColumnSearchTextList[columnindex];
 
-                    if (wndGetSearchText.FactoryShowDialog(Window.GetWindow(element), lg.MainLanguage.GetString(clsVMAddinManager.CLNGSECTION, columnindex.ToString(),
+                    if (wndGetSearchText.FactoryShowDialog(Window.GetWindow(element), app.MainLanguage.GetString(clsVMAddinManager.CLNGSECTION, columnindex.ToString(),
                         columnindex.GetDescription()), ref searchtext))
                     {
                         // Clearing the text in the dialog removes the column filter.
@@ -397,7 +397,7 @@ namespace QuaneVel.Classes.ViewModel
                         SearchItems();
                     }
                 };
-                menu.Items.Add(new clsAction(lg.GetString(enumItemText.ColumnPopupSetSearchFilter), action).GetMenuItem(true));
+                menu.Items.Add(new clsAction(app.GetString(enumItemText.ColumnPopupSetSearchFilter), action).GetMenuItem(true));
             }
 
             menu.PlacementTarget = element;
@@ -405,9 +405,9 @@ namespace QuaneVel.Classes.ViewModel
         }
         void ISearch.ResetAllFilters()
         {
-            foreach (var mastpair in m_ColumnFilterItemList)
+            foreach (var columnpair in m_ColumnFilterItemList)
             {
-                foreach (var item in mastpair.Value)
+                foreach (var item in columnpair.Value)
                 {
                     item.Value.UseAsFilter = false;
                 }
@@ -491,24 +491,24 @@ namespace QuaneVel.Classes.ViewModel
                 // single AddinList change.
                 m_AddinList = list;
 
-                var lg = (QuaneVelNetWPF.App)Application.Current;
+                var app = (QuaneVelNetWPF.App)Application.Current;
 
                 if (m_AddinList.Count == 0)
                 {
-                    m_AdditionalInfo = lg.MainLanguage.GetString(clsVMAddinManager.CLNGSECTION, "SearchNothingFound", "No addins available.");
+                    m_AdditionalInfo = app.MainLanguage.GetString(clsVMAddinManager.CLNGSECTION, "SearchNothingFound", "No addins available.");
                 }
                 else
                 {
                     if (string.IsNullOrEmpty(m_SearchText) && m_ColumnFilterItemMatchList.Count == 0 && m_ColumnSearchTextList.Count == 0)
                     {
-                        m_AdditionalInfo = lg.MainLanguage.GetString(clsVMAddinManager.CLNGSECTION, "SearchItemsFound", "%s1 addins available.", new string[] { m_AddinList.Count.ToString() });
+                        m_AdditionalInfo = app.MainLanguage.GetString(clsVMAddinManager.CLNGSECTION, "SearchItemsFound", "%s1 addins available.", new string[] { m_AddinList.Count.ToString() });
                     }
                     else
                     {
                         m_AdditionalInfo = "";
 
                         if (!string.IsNullOrEmpty(m_SearchText))
-                            m_AdditionalInfo += (m_AdditionalInfo != "" ? "; " : " ") + lg.MainLanguage.GetString(clsVMAddinManager.CLNGSECTION, "SearchText", "searchtext <%s1>", new string[] { m_SearchText })
+                            m_AdditionalInfo += (m_AdditionalInfo != "" ? "; " : " ") + app.MainLanguage.GetString(clsVMAddinManager.CLNGSECTION, "SearchText", "searchtext <%s1>", new string[] { m_SearchText })
                                 + " ";
 
                         foreach (var pair in m_ColumnFilterItemMatchList)
@@ -531,7 +531,7 @@ namespace QuaneVel.Classes.ViewModel
                         // The joined filter text goes into %s3; for example 4 of 20 add-ins with
                         // vendor filter "A" gives "4 from 20 compatible addins for  vendor <A>
                         // available."
-                        m_AdditionalInfo = lg.MainLanguage.GetString(clsVMAddinManager.CLNGSECTION, "SearchSummary", "%s1 from %s2 compatible addins for %s3 available.", new string[] { m_AddinList.Count.ToString(), m_AddinAllList.Count.ToString(), m_AdditionalInfo });
+                        m_AdditionalInfo = app.MainLanguage.GetString(clsVMAddinManager.CLNGSECTION, "SearchSummary", "%s1 from %s2 compatible addins for %s3 available.", new string[] { m_AddinList.Count.ToString(), m_AddinAllList.Count.ToString(), m_AdditionalInfo });
                     }
                 }
 
@@ -586,38 +586,38 @@ namespace QuaneVel.Classes.ViewModel
         /// The parameter is an element inside a column header; the header is found first, then the
         /// grid above it, by walking up the visual tree.
         /// </summary>
-        private void CommandCommandColumnPopup_Action(object parameter)
+        private void CommandColumnPopup_Action(object parameter)
         {
             try
             {
                 PWDebug.TraceIn();
                 UIElement control = parameter as UIElement;
-                DependencyObject obj = (DependencyObject)parameter;
+                DependencyObject visual = (DependencyObject)parameter;
 
-                while (obj != null && !(obj is DataGridColumnHeader))
+                while (visual != null && !(visual is DataGridColumnHeader))
                 {
-                    obj = VisualTreeHelper.GetParent(obj);
+                    visual = VisualTreeHelper.GetParent(visual);
                 }
-                DataGridColumnHeader header = obj as DataGridColumnHeader;
+                DataGridColumnHeader header = visual as DataGridColumnHeader;
 
-                while (obj != null && !(obj is EnhancedDataGrid))
+                while (visual != null && !(visual is EnhancedDataGrid))
                 {
-                    obj = VisualTreeHelper.GetParent(obj);
+                    visual = VisualTreeHelper.GetParent(visual);
                 }
-                EnhancedDataGrid itemsControl = obj as EnhancedDataGrid;
-                if (itemsControl != null)
+                EnhancedDataGrid grid = visual as EnhancedDataGrid;
+                if (grid != null)
                 {
                     // Column names must parse exactly, case-sensitive, as enumAddinNodeColumn
                     // values; anything else only shows an error message.
                     string colname = DataGridUtil.GetName(header.Column);
 
-                    enumAddinNodeColumn csvcolumn;
-                    if (!Enum.TryParse(colname, false, out csvcolumn))
+                    enumAddinNodeColumn column;
+                    if (!Enum.TryParse(colname, false, out column))
                     {
                         ((QuaneVelNetWPF.App)Application.Current).MessageBox("Internal error colname <" + colname + "> not defined!");
                     }
                     else
-                        ShowColumnPopup(control, itemsControl, csvcolumn);
+                        ShowColumnPopup(control, grid, column);
                 }
                 PWDebug.TraceOut();
             }
@@ -878,8 +878,8 @@ namespace QuaneVel.Classes.ViewModel
 
                 if (current != null)
                 {
-                    string msqbox = "Stop \"%s\"? Stopping may cause unpredictable results and damaged projects.".Replace("%s", current.Caption);
-                    if (((QuaneVelNetWPF.App)Application.Current).MessageBox(msqbox, QuaneVel.Interfaces.enumMsgBoxButtons.YesNo) == QuaneVel.Interfaces.enumMsgBoxResult.No)
+                    string question = "Stop \"%s\"? Stopping may cause unpredictable results and damaged projects.".Replace("%s", current.Caption);
+                    if (((QuaneVelNetWPF.App)Application.Current).MessageBox(question, QuaneVel.Interfaces.enumMsgBoxButtons.YesNo) == QuaneVel.Interfaces.enumMsgBoxResult.No)
                     {
                         doclose = false;
                     }

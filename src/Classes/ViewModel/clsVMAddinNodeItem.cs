@@ -24,10 +24,10 @@ namespace QuaneVel.Classes.ViewModel
         #endregion
 
         #region creator
-        public clsVMAddinNodeItem(clsVMAddinManager addinmanager, clsAddinDesc catnode)
+        public clsVMAddinNodeItem(clsVMAddinManager addinmanager, clsAddinDesc addindesc)
         {
             this.AddinManager = addinmanager;
-            AddinDesc = catnode;
+            AddinDesc = addindesc;
             // AddinState 1 means load at start; any other value reads as unchecked.
             m_IsChecked = this.AddinDesc.AddinState == 1;
             m_IsLoaded = this.AddinDesc.Loaded;

@@ -141,10 +141,10 @@ namespace QuaneVel.Classes.ViewModel
 
                     // The column name must match an enumCatalogueNodeColumn member exactly, case
                     // included, or the popup is not shown.
-                    if (!Enum.TryParse(colname, false, out enumCatalogueNodeColumn index))
+                    if (!Enum.TryParse(colname, false, out enumCatalogueNodeColumn columnindex))
                         ((App)System.Windows.Application.Current).MessageBox("Internal error colname <" + colname + "> not defined!");
                     else
-                        ShowColumnPopup(element, grid, index);
+                        ShowColumnPopup(element, grid, columnindex);
                 }
 
                 PWDebug.TraceOut();
@@ -438,9 +438,9 @@ namespace QuaneVel.Classes.ViewModel
                 // Filter löschen
                 if (m_ColumnFilterItemList.ContainsKey(columnindex))
                 {
-                    foreach (KeyValuePair<string, clsColumnFilterItem> key in m_ColumnFilterItemList[columnindex])
+                    foreach (KeyValuePair<string, clsColumnFilterItem> entry in m_ColumnFilterItemList[columnindex])
                     {
-                        key.Value.UseAsFilter = false;
+                        entry.Value.UseAsFilter = false;
                     }
                 }
                 // Such Kriterien löschen
@@ -840,9 +840,9 @@ namespace QuaneVel.Classes.ViewModel
             // Filter löschen
             foreach (KeyValuePair<enumCatalogueNodeColumn, SortedList<string, clsColumnFilterItem>> pair in m_ColumnFilterItemList)
             {
-                foreach (KeyValuePair<string, clsColumnFilterItem> key in pair.Value)
+                foreach (KeyValuePair<string, clsColumnFilterItem> entry in pair.Value)
                 {
-                    key.Value.UseAsFilter = false;
+                    entry.Value.UseAsFilter = false;
                 }
             }
             // Such Kriterien löschen

@@ -153,8 +153,7 @@ namespace QuaneVel.Classes.ViewModel
             
             for (int i = 0; i < collection.Count; i++)
             {
-                var err = collection[i];
-                m_ErrorList.Add(new clsLogListItem(err));
+                m_ErrorList.Add(new clsLogListItem(collection[i]));
             }
 
             OnPropertyChanged("ErrorList");

@@ -65,11 +65,11 @@ namespace QuaneVel.Classes.ViewModel
         {
             foreach (var addw in this.PWApp.AddinWrapperList)
             {
-                var pa = addw.GetMenuList(typ, null);
+                var menulist = addw.GetMenuList(typ, null);
 
-                if (pa != null && pa.Count > 0)
+                if (menulist != null && menulist.Count > 0)
                 {
-                    foreach (var mi in pa)
+                    foreach (var mi in menulist)
                     {
                         var a = new clsAction(mi.Caption, this.Action_AddinMenu);
                         a.Tag = new Tuple<clsAddinWrapper, PWID.Classes.QuaneVelMenuItem>(addw, mi);
@@ -126,9 +126,9 @@ namespace QuaneVel.Classes.ViewModel
             {
                 PWDebug.TraceIn();
 
-                if (action.Tag is Tuple<clsAddinWrapper, PWID.Classes.QuaneVelMenuItem> at)
+                if (action.Tag is Tuple<clsAddinWrapper, PWID.Classes.QuaneVelMenuItem> tag)
                 {
-                    at.Item1.Menu_Click(at.Item2);
+                    tag.Item1.Menu_Click(tag.Item2);
                 }
 
                 PWDebug.TraceOut();

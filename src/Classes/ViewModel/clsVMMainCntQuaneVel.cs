@@ -450,15 +450,15 @@ namespace QuaneVel.Classes.ViewModel
       base.SetLanguage(language);
 
       // project actions
-      foreach (clsAction Action in m_ProjectActionList)
+      foreach (clsAction action in m_ProjectActionList)
       {
-        Action.SetLanguage(language, CLNGSECTION);
+        action.SetLanguage(language, CLNGSECTION);
       }
 
       // main-cnt actions
-      foreach (clsAction Action in m_MainActionList)
+      foreach (clsAction action in m_MainActionList)
       {
-        Action.SetLanguage(language, CLNGSECTION);
+        action.SetLanguage(language, CLNGSECTION);
       }
 
       // information-text
@@ -621,19 +621,19 @@ namespace QuaneVel.Classes.ViewModel
 
             if (updateui)
             {
-              clsVMQuaneVelUI vmpacktwareui = UIViewmodel as clsVMQuaneVelUI;
+              clsVMQuaneVelUI vmquanevelui = UIViewmodel as clsVMQuaneVelUI;
               // if the current UI has an active viewmodel
-              if (vmpacktwareui != null)
+              if (vmquanevelui != null)
               {
                 // if the current ui viewmodel is foreground ui (foreground ui is only set
                 // at app-startup) - it is irrelevant if the new node item is the same or different,
                 // the foregroundui is set as active ui, so we don`t need any updateui
                 // if item viewmodelproject node and the uiviewmodel project node are the same
                 // it is not necessary to update the ui for the project-node, too!!
-                if (vmpacktwareui == m_ForegroundUiViewModel
+                if (vmquanevelui == m_ForegroundUiViewModel
                   || (item != null
-                    && vmpacktwareui.Source != null
-                    && item.ProjectNode == vmpacktwareui.Source))
+                    && vmquanevelui.Source != null
+                    && item.ProjectNode == vmquanevelui.Source))
                 {
                   updateui = false;
                 }
@@ -723,11 +723,11 @@ namespace QuaneVel.Classes.ViewModel
                     if (initialcall)
                     {
                       // check if the shown project is an addin project and we should set this ActiveUI
-                      clsVMQuaneVelUI vmpacktwareui = uiviewmodel as clsVMQuaneVelUI;
-                      if (vmpacktwareui != null
-                        && vmpacktwareui.Source is IQuaneVelAddinKernel)
+                      clsVMQuaneVelUI vmquanevelui = uiviewmodel as clsVMQuaneVelUI;
+                      if (vmquanevelui != null
+                        && vmquanevelui.Source is IQuaneVelAddinKernel)
                       {
-                        m_ForegroundUiViewModel = vmpacktwareui;
+                        m_ForegroundUiViewModel = vmquanevelui;
                       }
                     }
                   }
@@ -760,15 +760,15 @@ namespace QuaneVel.Classes.ViewModel
 
             if (updatepwselection)
             {
-              IQuaneVelProjectNode projctnode = null;
+              IQuaneVelProjectNode projectnode = null;
               if (m_SelectedProjectNodeItem != null)
               {
-                projctnode = m_SelectedProjectNodeItem.ProjectNode;
+                projectnode = m_SelectedProjectNodeItem.ProjectNode;
               }
               // A null node is passed on as-is, so the business layer also sees a cleared
               // selection. The call waits for completion through End before the property
               // notifications below.
-              IAsyncResult asyncresult = PWApp.PWBO.BeginSetSelectedProjectNode(clsGuid.GetGuid(false), projctnode, null, null);
+              IAsyncResult asyncresult = PWApp.PWBO.BeginSetSelectedProjectNode(clsGuid.GetGuid(false), projectnode, null, null);
               if (asyncresult != null)
               {
                 PWApp.PWBO.EndSetSelectedProjectNode(asyncresult);
@@ -813,13 +813,13 @@ namespace QuaneVel.Classes.ViewModel
         m_StartupUiViewModel = uiviewmodel;
         m_StartupProjectNode = projectnode;
         // check if the shown project is an addin project and we should set this ActiveUI
-        clsVMQuaneVelUI vmpacktwareui = uiviewmodel as clsVMQuaneVelUI;
+        clsVMQuaneVelUI vmquanevelui = uiviewmodel as clsVMQuaneVelUI;
         // This return also skips nothing else: in the not-loaded branch it is the last statement
         // either way.
-        if (vmpacktwareui != null
-          && vmpacktwareui.Source is IQuaneVelAddinKernel)
+        if (vmquanevelui != null
+          && vmquanevelui.Source is IQuaneVelAddinKernel)
         {
-          m_ForegroundUiViewModel = vmpacktwareui;
+          m_ForegroundUiViewModel = vmquanevelui;
           return;
         }
       }
@@ -828,12 +828,12 @@ namespace QuaneVel.Classes.ViewModel
         clsVMNodeItem item = null;
 
         // only applicable for clsVMQuaneVelUI style elements
-        clsVMQuaneVelUI vmpacktwareui = uiviewmodel as clsVMQuaneVelUI;
+        clsVMQuaneVelUI vmquanevelui = uiviewmodel as clsVMQuaneVelUI;
         // If no node is given, the node is taken from the UI's source, so showing a device window
         // also selects its node.
-        if ((projectnode == null) && (vmpacktwareui != null) && (vmpacktwareui.Source is IQuaneVelProjectNode))
+        if ((projectnode == null) && (vmquanevelui != null) && (vmquanevelui.Source is IQuaneVelProjectNode))
         {
-          projectnode = vmpacktwareui.Source as IQuaneVelProjectNode;
+          projectnode = vmquanevelui.Source as IQuaneVelProjectNode;
         }
 
         IAsyncResult asyncresult = PWApp.PWBO.BeginSetSelectedProjectNode(clsGuid.GetGuid(false), projectnode, null, null);
@@ -859,11 +859,11 @@ namespace QuaneVel.Classes.ViewModel
 
         #region clsVMQuaneVelUI set m_ForegroundUiViewModel
         // an addin kernel UI becomes the foreground UI, any other clsVMQuaneVelUI resets it
-        if (vmpacktwareui != null)
+        if (vmquanevelui != null)
         {
-          if (vmpacktwareui.Source is IQuaneVelAddinKernel)
+          if (vmquanevelui.Source is IQuaneVelAddinKernel)
           {
-            m_ForegroundUiViewModel = vmpacktwareui;
+            m_ForegroundUiViewModel = vmquanevelui;
           }
           else
           {
@@ -1075,17 +1075,17 @@ namespace QuaneVel.Classes.ViewModel
       {
         PWUtil5.PWDebug.TraceIn();
 
-        string projectdescription = "";
-        clsActionNewProject openprojectaction = action as clsActionNewProject;
-        if (openprojectaction != null)
+        string projectname = "";
+        clsActionNewProject newprojectaction = action as clsActionNewProject;
+        if (newprojectaction != null)
         {
-          projectdescription = openprojectaction.LastProjectName;
+          projectname = newprojectaction.LastProjectName;
         }
 
         ((QuaneVelNetWPF.App)Application.Current).SetMainCnt(
           ctrlMainCntFullscreenContainer.FactoryCreateControl(
             ((QuaneVelNetWPF.App)Application.Current).VMMainWnd.MainContent,
-            ctrlUIStartupWizard.FactoryCreateControl(projectdescription),
+            ctrlUIStartupWizard.FactoryCreateControl(projectname),
             false, false, true));
         PWUtil5.PWDebug.TraceOut();
       }
@@ -1164,22 +1164,22 @@ namespace QuaneVel.Classes.ViewModel
 
           PWUtil.Language.Classes.Language lang = ((QuaneVelNetWPF.App)Application.Current).MainLanguage;
 
-          clsAction dummy = null;
+          clsAction menuaction = null;
 
           // save project
-          dummy = new clsAction("btProjectSave", "Save", "", Action_SaveProject, PWApp.UserRoleFlag(QuaneVelEnumUserRole.planner));
-          dummy.SetLanguage(lang, CLNGSECTION);
-          contextMenu.Items.Add(dummy.GetMenuItem());
+          menuaction = new clsAction("btProjectSave", "Save", "", Action_SaveProject, PWApp.UserRoleFlag(QuaneVelEnumUserRole.planner));
+          menuaction.SetLanguage(lang, CLNGSECTION);
+          contextMenu.Items.Add(menuaction.GetMenuItem());
 
           // save project as
-          dummy = new clsAction("btProjectSaveAs", "Save as ...", "", Action_SaveAsProject, PWApp.UserRoleFlag(QuaneVelEnumUserRole.operator_));
-          dummy.SetLanguage(lang, CLNGSECTION);
-          contextMenu.Items.Add(dummy.GetMenuItem());
+          menuaction = new clsAction("btProjectSaveAs", "Save as ...", "", Action_SaveAsProject, PWApp.UserRoleFlag(QuaneVelEnumUserRole.operator_));
+          menuaction.SetLanguage(lang, CLNGSECTION);
+          contextMenu.Items.Add(menuaction.GetMenuItem());
 
           // save as template
-          dummy = new clsAction("btTemplateSaveAs", "Save as template ...", "", Action_SaveAsTemplate, PWApp.UserRoleFlag(QuaneVelEnumUserRole.operator_));
-          dummy.SetLanguage(lang, CLNGSECTION);
-          contextMenu.Items.Add(dummy.GetMenuItem());
+          menuaction = new clsAction("btTemplateSaveAs", "Save as template ...", "", Action_SaveAsTemplate, PWApp.UserRoleFlag(QuaneVelEnumUserRole.operator_));
+          menuaction.SetLanguage(lang, CLNGSECTION);
+          contextMenu.Items.Add(menuaction.GetMenuItem());
           #endregion
 
           contextMenu.PlacementTarget = uielement;
@@ -1205,56 +1205,56 @@ namespace QuaneVel.Classes.ViewModel
 
           PWUtil.Language.Classes.Language lang = ((QuaneVelNetWPF.App)Application.Current).MainLanguage;
 
-          clsAction dummy = null;
+          clsAction menuaction = null;
 
           // colormode light / dark
           if ((PWApp.ProgramParameterRepresentationMode == enumRepresentation.dark))
           {
-            dummy = new clsAction("btLightMode", "Lightmode", "", Action_ColorMode, true);
+            menuaction = new clsAction("btLightMode", "Lightmode", "", Action_ColorMode, true);
           }
           else
           {
-            dummy = new clsAction("btDarkMode", "Darkmode", "", Action_ColorMode, true);
+            menuaction = new clsAction("btDarkMode", "Darkmode", "", Action_ColorMode, true);
           }
-          dummy.SetLanguage(lang, CLNGSECTION);
-          contextMenu.Items.Add(dummy.GetMenuItem());
+          menuaction.SetLanguage(lang, CLNGSECTION);
+          contextMenu.Items.Add(menuaction.GetMenuItem());
 
           // window manager style
           if (PWApp.DockedWindowView)
           {
-            dummy = new clsAction("btSingleWindowMode", "Single window mode", "", Action_Windowmanager, true);
+            menuaction = new clsAction("btSingleWindowMode", "Single window mode", "", Action_Windowmanager, true);
           }
           else
           {
-            dummy = new clsAction("btTabbedWindowMode", "Tabbed window mode", "", Action_Windowmanager, true);
+            menuaction = new clsAction("btTabbedWindowMode", "Tabbed window mode", "", Action_Windowmanager, true);
           }
-          dummy.SetLanguage(lang, CLNGSECTION);
-          contextMenu.Items.Add(dummy.GetMenuItem());
+          menuaction.SetLanguage(lang, CLNGSECTION);
+          contextMenu.Items.Add(menuaction.GetMenuItem());
 
 
           // options
-          dummy = new clsAction("btOptions", "Options", "", Action_Options, true);
-          dummy.SetLanguage(lang, CLNGSECTION);
-          contextMenu.Items.Add(dummy.GetMenuItem());
+          menuaction = new clsAction("btOptions", "Options", "", Action_Options, true);
+          menuaction.SetLanguage(lang, CLNGSECTION);
+          contextMenu.Items.Add(menuaction.GetMenuItem());
 
           if (PWApp.UserRoleFlag(QuaneVelEnumUserRole.administrator))
           {
             // configure addins
-            dummy = new clsAction("btAddinAdministration", "Add-Ins", "", Action_AddinOptions, true);
-            dummy.SetLanguage(lang, CLNGSECTION);
-            contextMenu.Items.Add(dummy.GetMenuItem());
+            menuaction = new clsAction("btAddinAdministration", "Add-Ins", "", Action_AddinOptions, true);
+            menuaction.SetLanguage(lang, CLNGSECTION);
+            contextMenu.Items.Add(menuaction.GetMenuItem());
 
             // user administration
-            dummy = new clsAction("btUserAdministration", "User administration", "", Action_UserAdministration, true);
-            dummy.SetLanguage(lang, CLNGSECTION);
-            contextMenu.Items.Add(dummy.GetMenuItem());
+            menuaction = new clsAction("btUserAdministration", "User administration", "", Action_UserAdministration, true);
+            menuaction.SetLanguage(lang, CLNGSECTION);
+            contextMenu.Items.Add(menuaction.GetMenuItem());
           }
 
           // configure device catalogue
           
-          dummy = new clsAction("btDeviceCatalogueAdministration", "Device catalogue administration", "", Action_DeviceCatalogueAdmin, true);
-          dummy.SetLanguage(lang, CLNGSECTION);
-          contextMenu.Items.Add(dummy.GetMenuItem());
+          menuaction = new clsAction("btDeviceCatalogueAdministration", "Device catalogue administration", "", Action_DeviceCatalogueAdmin, true);
+          menuaction.SetLanguage(lang, CLNGSECTION);
+          contextMenu.Items.Add(menuaction.GetMenuItem());
           #endregion
 
           AddAddinMenus(contextMenu.Items, QuaneVelEnumMenuTyp.appsmenusettings);

@@ -16,7 +16,7 @@ namespace QuaneVel.Classes.ViewModel
         private IQuaneVelDescriptor m_Source = null;
         private QuaneVelEnumUserinterfaceType m_UiType;
         private string m_UiTypeInfo = "";
-        private QuaneVelEnumWindowDisplayTyp m_WindowsDisplayTyp;
+        private QuaneVelEnumWindowDisplayTyp m_WindowDisplayTyp;
         public clsVMQuaneVelUI() : base()
         {
         }
@@ -28,11 +28,11 @@ namespace QuaneVel.Classes.ViewModel
         {
             if (disposing)
             {
-                var temp = m_CloseControl;
+                var closecontrol = m_CloseControl;
                 m_CloseControl = null;
-                if (temp != null)
+                if (closecontrol != null)
                 {
-                    temp();
+                    closecontrol();
                 }
             }
             this.m_CloseControl = null;
@@ -91,11 +91,11 @@ namespace QuaneVel.Classes.ViewModel
         {
             get
             {
-                return m_WindowsDisplayTyp;
+                return m_WindowDisplayTyp;
             }
             set
             {
-                m_WindowsDisplayTyp = value;
+                m_WindowDisplayTyp = value;
             }
         }
 
@@ -110,32 +110,32 @@ namespace QuaneVel.Classes.ViewModel
         {
             get
             {
-                string function_return = "";
+                string ret = "";
                 // Source is optional here; only project-node sources add a tag name prefix.
-                IQuaneVelProjectNode pn = (Source as IQuaneVelProjectNode);
+                IQuaneVelProjectNode projectnode = (Source as IQuaneVelProjectNode);
                 if (m_PWCtrl != null)
                 {
-                    function_return = m_PWCtrl.Caption;
+                    ret = m_PWCtrl.Caption;
                 }
-                if (pn != null)
+                if (projectnode != null)
                 {
                     // With a project node tagged "P1" and a control caption "Trend", this yields
                     // "P1 Trend"; without a control it yields "P1 " with a trailing space.
-                    function_return = pn.Tagname + " " + function_return;
+                    ret = projectnode.Tagname + " " + ret;
                 }
-                return function_return;
+                return ret;
             }
         }
         public override string Caption
         {
             get
             {
-                string function_return = "";
+                string ret = "";
                 if (m_PWCtrl != null)
                 {
-                    function_return = m_PWCtrl.Caption;
+                    ret = m_PWCtrl.Caption;
                 }
-                return function_return;
+                return ret;
             }
         }
 
@@ -160,25 +160,25 @@ namespace QuaneVel.Classes.ViewModel
         {
             get
             {
-                bool function_return = false;
+                bool ret = false;
                 // Forms-based controls count as Forms UIs directly; embedded containers report
                 // their own flag; any other control type counts as WPF.
                 if (m_PWCtrl is PWUtil5.ctrlPWBase)
                 {
-                    function_return = true;
+                    ret = true;
                 }
                 else if (m_PWCtrl is Controls.ctrlEmbeddedWPFControlContainer)
                 {
-                    function_return = (m_PWCtrl as Controls.ctrlEmbeddedWPFControlContainer).IsFormsUI;
+                    ret = (m_PWCtrl as Controls.ctrlEmbeddedWPFControlContainer).IsFormsUI;
                 }
-                return function_return;
+                return ret;
             }
         }
         public override bool IsMasterProjectNodeUI
         {
             get
             {
-                return (m_WindowsDisplayTyp == QuaneVelEnumWindowDisplayTyp.MasterProject);
+                return (m_WindowDisplayTyp == QuaneVelEnumWindowDisplayTyp.MasterProject);
             }
         }
         /// <summary>

@@ -33,13 +33,13 @@ namespace QuaneVel.Classes.ViewModel
         #region Constructors
         public clsVMUIStartupWizard(String lastproject, Image lastprojectimage = null)
         {
-            modVersion.QuaneVelVersion paver = new modVersion.QuaneVelVersion();
+            modVersion.QuaneVelVersion pwversion = new modVersion.QuaneVelVersion();
             String RESOURCESTRING = "ctrlUIStartupWizard";
             Language language = ((App)System.Windows.Application.Current).MainLanguage;
             //
-            modVersion.LoadVersion(ref paver);
+            modVersion.LoadVersion(ref pwversion);
             //Enable/Disable visibility
-            this.m_TemplateFileListVisible = (paver.StartWidgetTemplateMode != 0);
+            this.m_TemplateFileListVisible = (pwversion.StartWidgetTemplateMode != 0);
             //
             this.CommandToggleLastFileListVisible = new clsCommand(CommandToggleLastFileListVisible_Action);
             this.CommandToggleTemplateFileListVisible = new clsCommand(CommandToggleTemplateFileListVisible_Action);
@@ -212,17 +212,17 @@ namespace QuaneVel.Classes.ViewModel
                 this.CloseUI();
                 //
                 App app = ((App)System.Windows.Application.Current);
-                IQuaneVelProjectNode pn = null;
+                IQuaneVelProjectNode projectnode = null;
                 //
                 lock (app.LockObject)
                 {
-                    foreach (clsVMBaseUI so in app.WindowList)
+                    foreach (clsVMBaseUI viewmodel in app.WindowList)
                     {
-                        if (so is clsVMQuaneVelUI)
+                        if (viewmodel is clsVMQuaneVelUI)
                         {
-                            pn = (so as clsVMQuaneVelUI).Source as IQuaneVelProjectNode;
+                            projectnode = (viewmodel as clsVMQuaneVelUI).Source as IQuaneVelProjectNode;
                             //
-                            if (pn != null)
+                            if (projectnode != null)
                             {
                                 break;
                             }
@@ -230,10 +230,10 @@ namespace QuaneVel.Classes.ViewModel
                     }
                 }
                 //
-                if (pn != null)
+                if (projectnode != null)
                 {
                     // Started without waiting, so this returns before the selection is done.
-                    app.PWApp.PWBO.BeginSetSelectedProjectNode(clsGuid.GetGuid(), pn, null, null);
+                    app.PWApp.PWBO.BeginSetSelectedProjectNode(clsGuid.GetGuid(), projectnode, null, null);
                 }
                 //
                 PWDebug.TraceOut();

@@ -93,30 +93,30 @@ namespace QuaneVel.Classes.ViewModel
         {
             get
             {
-                string function_return = "";
+                string ret = "";
                 if (m_UIViewModel != null)
                 {
-                    function_return = m_UIViewModel.Caption;
+                    ret = m_UIViewModel.Caption;
                 }
                 if (m_NodeItem != null)
                 {
                     // The node caption comes first, so node "Pump" and UI caption "Trend" give
                     // "Pump Trend".
-                    function_return = (((PWUtil.WPF.Classes.ViewModel.clsVMNodeItemBase)m_NodeItem).Caption + (" " + function_return));
+                    ret = (m_NodeItem.Caption + (" " + ret));
                 }
-                return function_return;
+                return ret;
             }
         }
         public bool CloseButtonVisible
         {
             get
             {
-                bool function_return = false;
+                bool ret = false;
                 if (m_UIViewModel != null)
                 {
-                    function_return = m_UIViewModel.CloseButtonVisible;
+                    ret = m_UIViewModel.CloseButtonVisible;
                 }
-                return function_return;
+                return ret;
             }
         }
         public System.Windows.Input.ICommand CommandActionMenu { get; private set; }

@@ -84,19 +84,19 @@ namespace QuaneVel.Classes.ViewModel
         public void SetSelectedProjectNodeFilter(IQuaneVelProjectNode selectednode)
         {
             m_SelectedNode = selectednode;
-            ObservableCollection<clsVMBaseUI> lstNode = null;
+            ObservableCollection<clsVMBaseUI> uilist = null;
             if (m_SelectedNode == null)
             {
-                lstNode = (Application.Current as QuaneVelNetWPF.App).WindowList;
+                uilist = (Application.Current as QuaneVelNetWPF.App).WindowList;
             }
             else
             {
-                lstNode = (Application.Current as QuaneVelNetWPF.App).GetFilteredWindowList(m_SelectedNode, true);
+                uilist = (Application.Current as QuaneVelNetWPF.App).GetFilteredWindowList(m_SelectedNode, true);
             }
             // A new collection is built and swapped in on each call, so bindings see a single
             // WindowList change rather than per-item events.
             var lst = new ObservableCollection<clsVMWindowListItem>();
-            foreach (var item in lstNode)
+            foreach (var item in uilist)
             {
                 lst.Add(new ViewModel.clsVMWindowListItem(item));
             }
